@@ -1,0 +1,8 @@
+using System;
+/// <summary>
+/// 数据模块attribute
+/// </summary>
+public class DataModuleAttribute : Attribute
+{
+    
+}

@@ -1,0 +1,39 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// 提示弹窗
+/// </summary>
+public class PopupBoxTipUI : PopupBoxUIBase
+{
+    Text lblText;
+    /// <summary>
+    /// Handle of the running auto-close task, stopped before a new one starts.
+    /// </summary>
+    TaskManager.TaskState close;
+    protected override void InitView()
+    {
+        base.InitView();
+        lblText = GetChildElement<Text>("lblText");
+    }
+    /// <summary>
+    /// 设置提示文字内容
+    /// </summary>
+    /// <param name="text"></param>
+    public void SetText(string text)
+    {
+        lblText.text = text;
+        // Stops the pending close so a fresh tip gets its full delay.
+        close.Stop();
+        TaskManager.CreateTask(Close(), true);
+    }
+
+    IEnumerator Close()
+    {
+        // Tip stays visible 0.75 seconds after the last SetText.
+        yield return new WaitForSeconds(0.75f);
+
+        UIManager.getInstance.Close<PopupBoxTipUI>();
+    }
+}
