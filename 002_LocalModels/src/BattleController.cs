@@ -277,7 +277,7 @@ public class BattleController : ControllerBase
         // charged on a finished level.
         if (SingletonMono<GameManager>.Instance.RoomManager.GameType == GameType.FindLevel)
         {
-            MarkitemBase markitem = SingletonMono<GameManager>.Instance.RoomManager.BattleManager.LevelManager.CurLevelItem.GetNotFindMarkItem();
+            UIFindMarkItem[] markitem = SingletonMono<GameManager>.Instance.RoomManager.BattleManager.LevelManager.CurLevelItem.GetNotFindMarkItem();
             if (markitem == null)
             {
                 return;

@@ -119,7 +119,7 @@ public class UIItemMainStory : FancyScrollRectCell<ChaptersDataItem,FancyScrollR
         int useEnergy = chapterGameData.DataTemp.EnergyUse;
         // The cost comes from the next chapter game's EnergyUse. When it falls short, the main
         // view stays open.
-        if (!SingletonMono<GameManager>.Instance.PlayerInfo.IsHaveRes(Bean.Item.Power, useEnergy))
+        if (!SingletonMono<GameManager>.Instance.PlayerInfo.IsHaveRes(ItemEnum.Power, useEnergy))
         {
             SingletonMono<GameManager>.Instance.ControllerManager.GetController<PowerAddController>().ShowNoPowerTip(null);
             return;

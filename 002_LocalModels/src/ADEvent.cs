@@ -1,0 +1,9 @@
+/// <summary>
+/// 广告打点事件
+/// </summary>
+public enum ADEvent
+{
+    Click,
+    Fail,
+    Success,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// 角色
+/// </summary>
+public interface IActor
+{
+    int ID { get; }
+}
