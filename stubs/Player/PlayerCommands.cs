@@ -1,0 +1,251 @@
+// Stand-in for the Unity player's input: runs frames and plays the commands a user would (click, type, tap...).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PlayerCommands
+{
+    public const float FrameTime = 1f / 30f;
+
+    private readonly TextWriter output;
+    private readonly float speed;
+
+    /// <summary>speed: game time runs that many times real time; 0 runs it without sleeping.</summary>
+    public PlayerCommands(TextWriter output, float speed)
+    {
+        this.output = output;
+        this.speed = speed;
+    }
+
+    /// <summary>Runs frames until nothing is pending, at most maxSeconds of game time.</summary>
+    public void Settle(float maxSeconds = 1f)
+    {
+        float elapsed = 0f;
+        do
+        {
+            Frame();
+            elapsed += FrameTime;
+        }
+        while (Engine.Pending && elapsed < maxSeconds);
+    }
+
+    /// <summary>Runs game time in frames of 1/30 s.</summary>
+    public void Wait(float seconds)
+    {
+        for (float t = 0f; t < seconds; t += FrameTime)
+        {
+            Frame();
+        }
+    }
+
+    private void Frame()
+    {
+        Engine.Tick(FrameTime);
+        if (speed > 0f)
+        {
+            Thread.Sleep((int)(FrameTime * 1000f / speed));
+        }
+    }
+
+    /// <summary>Plays one command line, then settles; false after "quit".</summary>
+    public bool Execute(string line)
+    {
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#"))
+        {
+            return true;
+        }
+        try
+        {
+            switch (words[0])
+            {
+                case "click":
+                    Button button = Find(words[1]).GetComponent<Button>();
+                    if (button == null || !button.IsInteractable())
+                    {
+                        throw new InvalidOperationException("no interactable Button at " + words[1]);
+                    }
+                    button.onClick.Invoke();
+                    break;
+                case "toggle":
+                    Require<Toggle>(words[1]).isOn = words[2] == "on";
+                    break;
+                case "type":
+                    InputField input = Require<InputField>(words[1]);
+                    input.text = string.Join(" ", words, 2, words.Length - 2);
+                    input.onEndEdit.Invoke(input.text);
+                    break;
+                case "tap":
+                    Vector2 tapAt = ScreenPoint(Find(words[1]));
+                    Engine.PointerDown(Find(words[1]), tapAt);
+                    Engine.Tick(FrameTime);
+                    Engine.PointerUp(tapAt);
+                    break;
+                case "drag":
+                    Drag(Find(words[1]), new Vector2(Number(words[2]), Number(words[3])));
+                    break;
+                case "pinch":
+                    Pinch(Find(words[1]), Number(words[2]));
+                    break;
+                case "wait":
+                    Wait(Number(words[1]));
+                    break;
+                case "screen":
+                    output.Write(Screen());
+                    break;
+                case "pause":
+                    Engine.ApplicationPause(true);
+                    break;
+                case "resume":
+                    Engine.ApplicationPause(false);
+                    break;
+                case "net":
+                    Engine.NetworkReachable = words[1] == "on";
+                    break;
+                case "quit":
+                    Engine.ApplicationQuit();
+                    return false;
+                default:
+                    throw new InvalidOperationException("unknown command");
+            }
+        }
+        catch (Exception e) when (e is InvalidOperationException || e is IndexOutOfRangeException || e is FormatException)
+        {
+            output.WriteLine("! " + line.Trim() + ": " + e.Message);
+        }
+        Settle();
+        return true;
+    }
+
+    /// <summary>
+    /// Every active object under the canvas roots that has a Text, Button, Toggle, InputField or
+    /// Image, with its text, state or sprite name. Siblings of one name are told apart as name#2, name#3.
+    /// </summary>
+    public string Screen()
+    {
+        StringBuilder sb = new StringBuilder();
+        GameManager game = GameManager.Instance;
+        foreach (Transform root in new Transform[] { game.UIRoot, game.PopupRoot, game.CutScenesRoot })
+        {
+            Print(root, root.name, sb);
+        }
+        return sb.ToString();
+    }
+
+    private static void Print(Transform t, string path, StringBuilder sb)
+    {
+        if (!t.gameObject.activeInHierarchy)
+        {
+            return;
+        }
+        List<string> parts = new List<string>();
+        Text text = t.GetComponent<Text>();
+        if (text != null) parts.Add("Text \"" + text.text + "\"");
+        InputField input = t.GetComponent<InputField>();
+        if (input != null) parts.Add("InputField \"" + input.text + "\"");
+        Toggle toggle = t.GetComponent<Toggle>();
+        if (toggle != null) parts.Add("Toggle " + (toggle.isOn ? "on" : "off"));
+        Button button = t.GetComponent<Button>();
+        if (button != null) parts.Add(button.IsInteractable() ? "Button" : "Button (disabled)");
+        Image image = t.GetComponent<Image>();
+        if (image != null) parts.Add("Image " + (image.sprite != null ? image.sprite.name : "-"));
+        if (parts.Count > 0)
+        {
+            sb.Append(path).Append("  ").Append(string.Join("  ", parts)).Append('\n');
+        }
+        Dictionary<string, int> seen = new Dictionary<string, int>();
+        for (int i = 0; i < t.childCount; i++)
+        {
+            Transform child = t.GetChild(i);
+            seen.TryGetValue(child.name, out int n);
+            seen[child.name] = ++n;
+            Print(child, path + "/" + child.name + (n > 1 ? "#" + n : ""), sb);
+        }
+    }
+
+    /// <summary>Resolves a path as Screen prints it, from a canvas root.</summary>
+    public GameObject Find(string path)
+    {
+        GameManager game = GameManager.Instance;
+        string[] names = path.Split('/');
+        Transform current = null;
+        foreach (Transform root in new Transform[] { game.UIRoot, game.PopupRoot, game.CutScenesRoot })
+        {
+            if (root.name == names[0]) current = root;
+        }
+        for (int i = 1; i < names.Length && current != null; i++)
+        {
+            string[] nameAndIndex = names[i].Split('#');
+            int wanted = nameAndIndex.Length > 1 ? int.Parse(nameAndIndex[1]) : 1;
+            Transform next = null;
+            for (int c = 0; c < current.childCount && next == null; c++)
+            {
+                if (current.GetChild(c).name == nameAndIndex[0] && --wanted == 0) next = current.GetChild(c);
+            }
+            current = next;
+        }
+        if (current == null || !current.gameObject.activeInHierarchy)
+        {
+            throw new InvalidOperationException("no active object at " + path);
+        }
+        return current.gameObject;
+    }
+
+    private T Require<T>(string path) where T : Component
+    {
+        T component = Find(path).GetComponent<T>();
+        if (component == null)
+        {
+            throw new InvalidOperationException("no " + typeof(T).Name + " at " + path);
+        }
+        return component;
+    }
+
+    private static Vector2 ScreenPoint(GameObject target)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(target.transform.position);
+        return new Vector2(p.x, p.y);
+    }
+
+    private static float Number(string word)
+    {
+        return float.Parse(word, CultureInfo.InvariantCulture);
+    }
+
+    private static void Drag(GameObject target, Vector2 delta)
+    {
+        Vector2 from = ScreenPoint(target);
+        Engine.PointerDown(target, from);
+        for (int step = 1; step <= 5; step++)
+        {
+            Engine.Tick(FrameTime);
+            Engine.PointerMove(from + delta * (step / 5f));
+        }
+        Engine.Tick(FrameTime);
+        Engine.PointerUp(from + delta);
+    }
+
+    /// <summary>Two touches that move apart by d pixels.</summary>
+    private static void Pinch(GameObject target, float d)
+    {
+        Vector2 center = ScreenPoint(target);
+        Vector2 half = new Vector2(20f, 0f);
+        Engine.PointerDown(target, center - half, 0);
+        Engine.PointerDown(target, center + half, 1);
+        Vector2 apart = new Vector2(d / 2f, 0f);
+        for (int step = 1; step <= 5; step++)
+        {
+            Engine.Tick(FrameTime);
+            Engine.PointerMove(center - half - apart * (step / 5f), 0);
+            Engine.PointerMove(center + half + apart * (step / 5f), 1);
+        }
+        Engine.Tick(FrameTime);
+        Engine.PointerUp(center - half - apart, 0);
+        Engine.PointerUp(center + half + apart, 1);
+    }
+}

@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using Xunit;
+
+/// <summary>
+/// Plays the game as a user does: starts the player (stubs/Player) on a save folder, feeds it
+/// commands and splits what it printed by command. Each start is its own process, as on a device.
+/// </summary>
+public class PlayerRun
+{
+    /// <summary>What was printed before the first command: the start.</summary>
+    public string Start { get; private set; }
+
+    /// <summary>What each command printed, in order.</summary>
+    public List<string> Outputs { get; } = new List<string>();
+
+    public static string NewSaveFolder()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "player-save-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    public static PlayerRun Play(string saveFolder, params string[] commands)
+    {
+        ProcessStartInfo info = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            StandardOutputEncoding = Encoding.UTF8,
+            UseShellExecute = false,
+        };
+        info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
+        info.ArgumentList.Add("--save");
+        info.ArgumentList.Add(saveFolder);
+        info.ArgumentList.Add("--speed");
+        info.ArgumentList.Add("0");
+        using (Process process = Process.Start(info))
+        {
+            process.StandardInput.Write(string.Join("\n", commands) + "\n");
+            process.StandardInput.Close();
+            string output = process.StandardOutput.ReadToEnd();
+            Assert.True(process.WaitForExit(60000), "the player did not exit");
+
+            PlayerRun run = new PlayerRun();
+            StringBuilder current = new StringBuilder();
+            foreach (string line in output.Split('\n'))
+            {
+                if (line.StartsWith("> "))
+                {
+                    run.Add(current);
+                }
+                else
+                {
+                    current.Append(line).Append('\n');
+                }
+            }
+            run.Add(current);
+            return run;
+        }
+    }
+
+    private void Add(StringBuilder text)
+    {
+        if (Start == null) Start = text.ToString();
+        else Outputs.Add(text.ToString());
+        text.Clear();
+    }
+}
