@@ -25,8 +25,11 @@ public class PopupBoxTipUI : PopupBoxUIBase
     {
         lblText.text = text;
         // Stops the pending close so a fresh tip gets its full delay.
-        close.Stop();
-        TaskManager.CreateTask(Close(), true);
+        if (close != null && close.IsRuning)
+        {
+            close.Stop();
+        }
+        close = TaskManager.CreateTask(Close(), true);
     }
 
     IEnumerator Close()

@@ -1,6 +1,7 @@
 // Stand-in for the Unity player's input: runs frames and plays the commands a user would (click, type, tap...).
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Text;
@@ -34,12 +35,21 @@ public class PlayerCommands
         while (Engine.Pending && elapsed < maxSeconds);
     }
 
-    /// <summary>Runs game time in frames of 1/30 s.</summary>
+    /// <summary>
+    /// Runs game time in frames of 1/30 s. The code's real-time waits (Task.Delay) that fall within
+    /// those seconds finish too, at any speed: while a timer runs, real time is given up to that long.
+    /// </summary>
     public void Wait(float seconds)
     {
+        Stopwatch real = Stopwatch.StartNew();
         for (float t = 0f; t < seconds; t += FrameTime)
         {
             Frame();
+        }
+        while (Timer.ActiveCount > 0 && real.Elapsed.TotalSeconds < seconds)
+        {
+            Thread.Sleep(10);
+            Engine.Tick(0f);
         }
     }
 

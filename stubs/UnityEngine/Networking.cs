@@ -46,7 +46,8 @@ namespace UnityEngine.Networking
     /// </summary>
     public class UnityWebRequest : IDisposable
     {
-        private static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
+        /// <summary>Connections are not pooled, so no sweep timer is left running between requests.</summary>
+        private static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { PooledConnectionIdleTimeout = TimeSpan.Zero }) { Timeout = Timeout.InfiniteTimeSpan };
 
         public string url { get; private set; }
         public int timeout { get; set; }
@@ -71,10 +72,18 @@ namespace UnityEngine.Networking
             }
             string address = MapUrl(url);
             int seconds = timeout;
-            Task<Tuple<long, string, string>> task = Task.Run(() => Fetch(address, seconds));
+            // The timeout is watched by the frame loop, not by a timer, so no timer outlives a wait.
+            var cts = new CancellationTokenSource();
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            Task<Tuple<long, string, string>> task = Fetch(address, cts.Token);
             Engine.AddOperation(() =>
             {
-                if (!task.IsCompleted) return false;
+                if (!task.IsCompleted)
+                {
+                    if (seconds > 0 && clock.Elapsed.TotalSeconds >= seconds) cts.Cancel();
+                    return false;
+                }
+                cts.Dispose();
                 Tuple<long, string, string> r = task.Result;
                 bool networkError = r.Item1 == 0;
                 isHttpError = r.Item1 >= 400;
@@ -85,26 +94,23 @@ namespace UnityEngine.Networking
         }
 
         /// <summary>(status code or 0 for no answer, body, reason or error text).</summary>
-        private static async Task<Tuple<long, string, string>> Fetch(string address, int seconds)
+        private static async Task<Tuple<long, string, string>> Fetch(string address, CancellationToken token)
         {
-            using (var cts = seconds > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(seconds)) : new CancellationTokenSource())
+            try
             {
-                try
+                using (HttpResponseMessage response = await client.GetAsync(address, token).ConfigureAwait(false))
                 {
-                    using (HttpResponseMessage response = await client.GetAsync(address, cts.Token))
-                    {
-                        string body = await response.Content.ReadAsStringAsync(cts.Token);
-                        return Tuple.Create((long)response.StatusCode, body, response.ReasonPhrase);
-                    }
+                    string body = await response.Content.ReadAsStringAsync(token).ConfigureAwait(false);
+                    return Tuple.Create((long)response.StatusCode, body, response.ReasonPhrase);
                 }
-                catch (OperationCanceledException)
-                {
-                    return Tuple.Create(0L, (string)null, "Request timeout");
-                }
-                catch (Exception e)
-                {
-                    return Tuple.Create(0L, (string)null, "Cannot connect to destination host (" + e.Message + ")");
-                }
+            }
+            catch (OperationCanceledException)
+            {
+                return Tuple.Create(0L, (string)null, "Request timeout");
+            }
+            catch (Exception e)
+            {
+                return Tuple.Create(0L, (string)null, "Cannot connect to destination host (" + e.Message + ")");
             }
         }
 
