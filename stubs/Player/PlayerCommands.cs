@@ -36,20 +36,20 @@ public class PlayerCommands
     }
 
     /// <summary>
-    /// Runs game time in frames of 1/30 s. The code's real-time waits (Task.Delay) that fall within
-    /// those seconds finish too, at any speed: while a timer runs, real time is given up to that long.
+    /// Runs game time in frames of 1/30 s. While the code waits in real time (Task.Delay), game time
+    /// does not run ahead of real time, so such waits that fall within these seconds finish, at any speed.
     /// </summary>
     public void Wait(float seconds)
     {
         Stopwatch real = Stopwatch.StartNew();
-        for (float t = 0f; t < seconds; t += FrameTime)
+        for (float t = FrameTime; t <= seconds + FrameTime / 2f; t += FrameTime)
         {
             Frame();
-        }
-        while (Timer.ActiveCount > 0 && real.Elapsed.TotalSeconds < seconds)
-        {
-            Thread.Sleep(10);
-            Engine.Tick(0f);
+            int ahead = (int)((t - real.Elapsed.TotalSeconds) * 1000);
+            if (ahead > 0 && Timer.ActiveCount > 0)
+            {
+                Thread.Sleep(ahead);
+            }
         }
     }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Text.Json.Nodes;
 using Xunit;
 
 /// <summary>
@@ -22,6 +23,17 @@ public class PlayerRun
         string dir = Path.Combine(Path.GetTempPath(), "player-save-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         return dir;
+    }
+
+    /// <summary>Changes one saved value (a JSON string in the save's PlayerPrefs) between two starts.</summary>
+    public static void EditSave(string saveFolder, string key, Action<JsonObject> edit)
+    {
+        string file = Path.Combine(saveFolder, "PlayerPrefs.json");
+        JsonNode prefs = JsonNode.Parse(File.ReadAllText(file));
+        JsonObject value = JsonNode.Parse((string)prefs["Strings"][key]).AsObject();
+        edit(value);
+        prefs["Strings"][key] = value.ToJsonString();
+        File.WriteAllText(file, prefs.ToJsonString());
     }
 
     public static PlayerRun Play(string saveFolder, params string[] commands)
