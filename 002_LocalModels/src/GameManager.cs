@@ -83,6 +83,8 @@ public class GameManager : SingletonMono<GameManager>
         SDKManager.Init();
 
         nowTime = Time.time;
+        // 服务器时间返回前先用本机时间，签到等检查才有日期
+        GameTime = DateTime.Now;
 
         // Records that login happened without network; this is cleared when the network comes
         // back.

@@ -75,10 +75,12 @@ public class PlayerCommands
             switch (words[0])
             {
                 case "click":
-                    Button button = Find(words[1]).GetComponent<Button>();
+                    // The rest of the line is the path: names may hold spaces ("Scroll View").
+                    string path = line.Trim().Substring(words[0].Length).Trim();
+                    Button button = Find(path).GetComponent<Button>();
                     if (button == null || !button.IsInteractable())
                     {
-                        throw new InvalidOperationException("no interactable Button at " + words[1]);
+                        throw new InvalidOperationException("no interactable Button at " + path);
                     }
                     button.onClick.Invoke();
                     break;

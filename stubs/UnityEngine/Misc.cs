@@ -74,19 +74,28 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { floats[name] = value; }
     }
 
-    /// <summary>No sound comes out here; the source only keeps its clip and play state.</summary>
+    /// <summary>No sound comes out here; the source keeps its clip and play state and prints what would be heard.</summary>
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = clip; }
-        public void Pause() { isPlaying = false; }
+        public void Play()
+        {
+            isPlaying = clip;
+            if (isPlaying) Debug.Log("[Sound] play " + clip.name);
+        }
+
+        public void Pause()
+        {
+            if (isPlaying) Debug.Log("[Sound] pause " + clip.name);
+            isPlaying = false;
+        }
 
         public void PlayOneShot(AudioClip clip)
         {
-            // A one-shot has no state to keep and nothing to hear here.
+            Debug.Log("[Sound] " + clip.name);
         }
     }
 
