@@ -1,7 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 /// <summary>Profile, settings and sound, the seven-day sign-in and the new-player guide, played from the player.</summary>
@@ -133,12 +131,10 @@ public class ProfileTests
     /// <summary>Sets the sign-in's saved start date to the day before the one the game saved.</summary>
     private static void MoveSignInBackADay(string save)
     {
-        string file = Path.Combine(save, "PlayerPrefs.json");
-        JObject prefs = JObject.Parse(File.ReadAllText(file));
-        JObject sevenDay = JObject.Parse((string)prefs["Strings"]["SevenDayController"]);
-        DateTime saved = DateTime.Parse((string)sevenDay["lastStartGameTime"], CultureInfo.InvariantCulture);
-        sevenDay["lastStartGameTime"] = saved.AddDays(-1).ToString(CultureInfo.InvariantCulture);
-        prefs["Strings"]["SevenDayController"] = sevenDay.ToString();
-        File.WriteAllText(file, prefs.ToString());
+        PlayerRun.EditSave(save, "SevenDayController", sevenDay =>
+        {
+            DateTime saved = DateTime.Parse((string)sevenDay["lastStartGameTime"], CultureInfo.InvariantCulture);
+            sevenDay["lastStartGameTime"] = saved.AddDays(-1).ToString(CultureInfo.InvariantCulture);
+        });
     }
 }
