@@ -154,7 +154,7 @@ public class ShopController : ControllerBase
         ShopDataItem itemResult = null;
         for (int i = 0; i < listGold.Count; i++)
         {
-            if (listGold[i].DataTemp.ItemSell >= num || i == listGold.Count - 1) //大于想要的数量 直接返回
+            if (listGold[i].DataTemp.ItemNum >= num || i == listGold.Count - 1) //大于想要的数量 直接返回
             {
                 itemResult = listGold[i];
                 break;

@@ -36,8 +36,9 @@ public class PlayerCommands
     }
 
     /// <summary>
-    /// Runs game time in frames of 1/30 s. The code's real-time waits (Task.Delay) that fall within
-    /// those seconds finish too, at any speed: while a timer runs, real time is given up to that long.
+    /// Runs game time in frames of 1/30 s. The code's real-time waits (Task.Delay) and web requests
+    /// that fall within those seconds finish too, at any speed: while one runs, real time is given
+    /// up to that long.
     /// </summary>
     public void Wait(float seconds)
     {
@@ -46,7 +47,7 @@ public class PlayerCommands
         {
             Frame();
         }
-        while (Timer.ActiveCount > 0 && real.Elapsed.TotalSeconds < seconds)
+        while ((Timer.ActiveCount > 0 || Engine.WebRequests > 0) && real.Elapsed.TotalSeconds < seconds)
         {
             Thread.Sleep(10);
             Engine.Tick(0f);

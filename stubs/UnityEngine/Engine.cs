@@ -20,6 +20,9 @@ namespace UnityEngine
         /// <summary>What Application.internetReachability reports; web requests fail at once when false.</summary>
         public static bool NetworkReachable { get; set; } = true;
 
+        /// <summary>Web requests sent and not yet answered; the player's wait gives them real time.</summary>
+        public static int WebRequests { get; internal set; }
+
         /// <summary>True while posted continuations wait to run or async operations have not finished.</summary>
         public static bool Pending { get { return context.Count > 0 || operations.Count > 0; } }
 

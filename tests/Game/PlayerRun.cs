@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Text.Json.Nodes;
 using Xunit;
 
 /// <summary>
@@ -22,6 +23,22 @@ public class PlayerRun
         string dir = Path.Combine(Path.GetTempPath(), "player-save-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         return dir;
+    }
+
+    /// <summary>A string the game saved in PlayerPrefs (the save folder's PlayerPrefs.json).</summary>
+    public static string Saved(string saveFolder, string key)
+    {
+        JsonNode prefs = JsonNode.Parse(File.ReadAllText(Path.Combine(saveFolder, "PlayerPrefs.json")));
+        return (string)prefs["Strings"][key];
+    }
+
+    /// <summary>Changes a saved PlayerPrefs string between two starts, as time away on a device would.</summary>
+    public static void SetSaved(string saveFolder, string key, string value)
+    {
+        string file = Path.Combine(saveFolder, "PlayerPrefs.json");
+        JsonNode prefs = JsonNode.Parse(File.ReadAllText(file));
+        prefs["Strings"][key] = value;
+        File.WriteAllText(file, prefs.ToJsonString());
     }
 
     public static PlayerRun Play(string saveFolder, params string[] commands)
