@@ -36,8 +36,9 @@ public class PlayerCommands
     }
 
     /// <summary>
-    /// Runs game time in frames of 1/30 s. While the code waits in real time (Task.Delay), game time
-    /// does not run ahead of real time, so such waits that fall within these seconds finish, at any speed.
+    /// Runs game time in frames of 1/30 s. While the code waits in real time (Task.Delay) or a web
+    /// request is out, game time does not run ahead of real time, so such waits that fall within
+    /// these seconds finish, at any speed.
     /// </summary>
     public void Wait(float seconds)
     {
@@ -46,7 +47,7 @@ public class PlayerCommands
         {
             Frame();
             int ahead = (int)((t - real.Elapsed.TotalSeconds) * 1000);
-            if (ahead > 0 && Timer.ActiveCount > 0)
+            if (ahead > 0 && (Timer.ActiveCount > 0 || Engine.WebRequests > 0))
             {
                 Thread.Sleep(ahead);
             }

@@ -25,15 +25,28 @@ public class PlayerRun
         return dir;
     }
 
-    /// <summary>Changes one saved value (a JSON string in the save's PlayerPrefs) between two starts.</summary>
-    public static void EditSave(string saveFolder, string key, Action<JsonObject> edit)
+    /// <summary>A string the game saved in PlayerPrefs (the save folder's PlayerPrefs.json).</summary>
+    public static string Saved(string saveFolder, string key)
+    {
+        JsonNode prefs = JsonNode.Parse(File.ReadAllText(Path.Combine(saveFolder, "PlayerPrefs.json")));
+        return (string)prefs["Strings"][key];
+    }
+
+    /// <summary>Changes a saved PlayerPrefs string between two starts, as time away on a device would.</summary>
+    public static void SetSaved(string saveFolder, string key, string value)
     {
         string file = Path.Combine(saveFolder, "PlayerPrefs.json");
         JsonNode prefs = JsonNode.Parse(File.ReadAllText(file));
-        JsonObject value = JsonNode.Parse((string)prefs["Strings"][key]).AsObject();
-        edit(value);
-        prefs["Strings"][key] = value.ToJsonString();
+        prefs["Strings"][key] = value;
         File.WriteAllText(file, prefs.ToJsonString());
+    }
+
+    /// <summary>Changes one saved value that is itself JSON (a controller's or the player's data).</summary>
+    public static void EditSave(string saveFolder, string key, Action<JsonObject> edit)
+    {
+        JsonObject value = JsonNode.Parse(Saved(saveFolder, key)).AsObject();
+        edit(value);
+        SetSaved(saveFolder, key, value.ToJsonString());
     }
 
     public static PlayerRun Play(string saveFolder, params string[] commands)
