@@ -153,6 +153,8 @@ public class ChannelManager : SingleBase<ChannelManager>
         {
             _cloudKeyConfig = new CloudKeyConfigData();
         }
+        // The UMeng key is the channel's, so the SDK starts once the channel settings are known.
+        UMengSDK.Instance.InitSdk();
     }
     #endregion
 

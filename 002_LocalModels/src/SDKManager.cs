@@ -8,6 +8,7 @@ public static class SDKManager
 {
     public static void Init()
     {
+        SingleBase<ChannelManager>.getInstance.DownLoadConfig();
     }
 
     static System.Collections.Generic.Dictionary<string, string> dicValue = new System.Collections.Generic.Dictionary<string, string>();

@@ -16,6 +16,9 @@ public class PlayerCommands
     private readonly TextWriter output;
     private readonly float speed;
 
+    /// <summary>Paused, the game is in the background: it runs no frames, only the device clock moves on.</summary>
+    private bool paused;
+
     /// <summary>speed: game time runs that many times real time; 0 runs it without sleeping.</summary>
     public PlayerCommands(TextWriter output, float speed)
     {
@@ -38,9 +41,15 @@ public class PlayerCommands
     /// <summary>
     /// Runs game time in frames of 1/30 s. The code's real-time waits (Task.Delay) that fall within
     /// those seconds finish too, at any speed: while a timer runs, real time is given up to that long.
+    /// Paused, no frames run: the seconds pass on the device clock alone (seconds / speed of real time).
     /// </summary>
     public void Wait(float seconds)
     {
+        if (paused)
+        {
+            Thread.Sleep(speed > 0f ? (int)(seconds * 1000f / speed) : 0);
+            return;
+        }
         Stopwatch real = Stopwatch.StartNew();
         for (float t = 0f; t < seconds; t += FrameTime)
         {
@@ -70,15 +79,17 @@ public class PlayerCommands
         {
             return true;
         }
+        // click and tap take the rest of the line, so a path may hold spaces ("Scroll View").
+        string path = line.Trim().Substring(words[0].Length).Trim();
         try
         {
             switch (words[0])
             {
                 case "click":
-                    Button button = Find(words[1]).GetComponent<Button>();
+                    Button button = Find(path).GetComponent<Button>();
                     if (button == null || !button.IsInteractable())
                     {
-                        throw new InvalidOperationException("no interactable Button at " + words[1]);
+                        throw new InvalidOperationException("no interactable Button at " + path);
                     }
                     button.onClick.Invoke();
                     break;
@@ -91,8 +102,8 @@ public class PlayerCommands
                     input.onEndEdit.Invoke(input.text);
                     break;
                 case "tap":
-                    Vector2 tapAt = ScreenPoint(Find(words[1]));
-                    Engine.PointerDown(Find(words[1]), tapAt);
+                    Vector2 tapAt = ScreenPoint(Find(path));
+                    Engine.PointerDown(Find(path), tapAt);
                     Engine.Tick(FrameTime);
                     Engine.PointerUp(tapAt);
                     break;
@@ -110,8 +121,10 @@ public class PlayerCommands
                     break;
                 case "pause":
                     Engine.ApplicationPause(true);
+                    paused = true;
                     break;
                 case "resume":
+                    paused = false;
                     Engine.ApplicationPause(false);
                     break;
                 case "net":
@@ -128,7 +141,10 @@ public class PlayerCommands
         {
             output.WriteLine("! " + line.Trim() + ": " + e.Message);
         }
-        Settle();
+        if (!paused)
+        {
+            Settle();
+        }
         return true;
     }
 

@@ -17,8 +17,11 @@ namespace UnityEngine
         private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         private static readonly LoopContext context = new LoopContext();
 
-        /// <summary>What Application.internetReachability reports; web requests fail at once when false.</summary>
-        public static bool NetworkReachable { get; set; } = true;
+        /// <summary>
+        /// What Application.internetReachability reports; web requests fail at once when false. The
+        /// environment variable UNITY_STUB_NET=off starts the player without network.
+        /// </summary>
+        public static bool NetworkReachable { get; set; } = Environment.GetEnvironmentVariable("UNITY_STUB_NET") != "off";
 
         /// <summary>True while posted continuations wait to run or async operations have not finished.</summary>
         public static bool Pending { get { return context.Count > 0 || operations.Count > 0; } }
