@@ -26,6 +26,12 @@ public class PlayerRun
 
     public static PlayerRun Play(string saveFolder, params string[] commands)
     {
+        return Play(saveFolder, null, commands);
+    }
+
+    /// <summary>environment: variables for the player process (UNITY_STUB_URL_MAP, UNITY_STUB_NET, TZ).</summary>
+    public static PlayerRun Play(string saveFolder, IDictionary<string, string> environment, params string[] commands)
+    {
         ProcessStartInfo info = new ProcessStartInfo("dotnet")
         {
             RedirectStandardInput = true,
@@ -38,6 +44,10 @@ public class PlayerRun
         info.ArgumentList.Add(saveFolder);
         info.ArgumentList.Add("--speed");
         info.ArgumentList.Add("0");
+        foreach (KeyValuePair<string, string> variable in environment ?? new Dictionary<string, string>())
+        {
+            info.Environment[variable.Key] = variable.Value;
+        }
         using (Process process = Process.Start(info))
         {
             process.StandardInput.Write(string.Join("\n", commands) + "\n");
