@@ -16,6 +16,9 @@ public class PlayerCommands
     private readonly TextWriter output;
     private readonly float speed;
 
+    /// <summary>Paused, the game is in the background: it runs no frames, only the device clock moves on.</summary>
+    private bool paused;
+
     /// <summary>speed: game time runs that many times real time; 0 runs it without sleeping.</summary>
     public PlayerCommands(TextWriter output, float speed)
     {
@@ -38,10 +41,16 @@ public class PlayerCommands
     /// <summary>
     /// Runs game time in frames of 1/30 s. While the code waits in real time (Task.Delay) or a web
     /// request is out, game time does not run ahead of real time, so such waits that fall within
-    /// these seconds finish, at any speed.
+    /// these seconds finish, at any speed. Paused, no frames run: the seconds pass on the device
+    /// clock alone (seconds / speed of real time).
     /// </summary>
     public void Wait(float seconds)
     {
+        if (paused)
+        {
+            Thread.Sleep(speed > 0f ? (int)(seconds * 1000f / speed) : 0);
+            return;
+        }
         Stopwatch real = Stopwatch.StartNew();
         for (float t = FrameTime; t <= seconds + FrameTime / 2f; t += FrameTime)
         {
@@ -71,13 +80,13 @@ public class PlayerCommands
         {
             return true;
         }
+        // click and tap take the rest of the line, so a path may hold spaces ("Scroll View").
+        string path = line.Trim().Substring(words[0].Length).Trim();
         try
         {
             switch (words[0])
             {
                 case "click":
-                    // The rest of the line is the path: names may hold spaces ("Scroll View").
-                    string path = line.Trim().Substring(words[0].Length).Trim();
                     Button button = Find(path).GetComponent<Button>();
                     if (button == null || !button.IsInteractable())
                     {
@@ -94,8 +103,8 @@ public class PlayerCommands
                     input.onEndEdit.Invoke(input.text);
                     break;
                 case "tap":
-                    Vector2 tapAt = ScreenPoint(Find(words[1]));
-                    Engine.PointerDown(Find(words[1]), tapAt);
+                    Vector2 tapAt = ScreenPoint(Find(path));
+                    Engine.PointerDown(Find(path), tapAt);
                     Engine.Tick(FrameTime);
                     Engine.PointerUp(tapAt);
                     break;
@@ -113,8 +122,10 @@ public class PlayerCommands
                     break;
                 case "pause":
                     Engine.ApplicationPause(true);
+                    paused = true;
                     break;
                 case "resume":
+                    paused = false;
                     Engine.ApplicationPause(false);
                     break;
                 case "net":
@@ -131,7 +142,10 @@ public class PlayerCommands
         {
             output.WriteLine("! " + line.Trim() + ": " + e.Message);
         }
-        Settle();
+        if (!paused)
+        {
+            Settle();
+        }
         return true;
     }
 
