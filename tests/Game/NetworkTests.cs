@@ -9,7 +9,7 @@ using Xunit;
 public class NetworkTests
 {
     private const string Head = "click UIRoot/UIMainView(Clone)/GroupTop/picPlayerIcon";
-    private const string Chest = "UIRoot/UIMainView(Clone)/ShopRoot/UIShopView(Clone)/Scroll View/Viewport/ShopContent/GroupGift/UIItemShopGift(Clone)";
+    private const string Chest = "UIRoot/UIMainView(Clone)/ShopRoot/UIShopView(Clone)/GroupGift/UIItemShopGift(Clone)";
 
     /// <summary>
     /// Points the time page and the config server, as the README does, at this machine's port; the
@@ -34,7 +34,7 @@ public class NetworkTests
     /// <summary>The pause stamp: the game clock when it went to the background.</summary>
     internal static DateTime Stamp(string save)
     {
-        return DateTime.Parse((string)SaveTests.Prefs(save)["Strings"]["OfflineTime"]);
+        return DateTime.Parse(PlayerRun.Saved(save, "OfflineTime"));
     }
 
     [Fact]
@@ -91,6 +91,6 @@ public class NetworkTests
         Assert.True(click >= 0 && click < shown && shown < success, ad);
         // The reward: a gold chest, opened at once into 200 coins.
         Assert.Contains("PopupBoxYesUI(Clone)/lblInfo  Text \"恭喜获得200 金币\"", run.Outputs[2]);
-        Assert.Contains("UIShopView(Clone)/GroupGold/lblGold  Text \"1200\"", run.Outputs[2]);
+        Assert.Contains("UIShopView(Clone)/lblGold  Text \"1200\"", run.Outputs[2]);
     }
 }

@@ -32,12 +32,12 @@ public class PlayerRun
         return (string)prefs["Strings"][key];
     }
 
-    /// <summary>Changes a saved PlayerPrefs string between two starts, as time away on a device would.</summary>
-    public static void SetSaved(string saveFolder, string key, string value)
+    /// <summary>Changes a saved PlayerPrefs value (a string, or under "Ints" a number) between two starts.</summary>
+    public static void SetSaved(string saveFolder, string key, JsonNode value, string section = "Strings")
     {
         string file = Path.Combine(saveFolder, "PlayerPrefs.json");
         JsonNode prefs = JsonNode.Parse(File.ReadAllText(file));
-        prefs["Strings"][key] = value;
+        prefs[section][key] = value;
         File.WriteAllText(file, prefs.ToJsonString());
     }
 

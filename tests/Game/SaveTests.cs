@@ -7,20 +7,15 @@ using Xunit;
 public class SaveTests
 {
     private const string Main = "UIRoot/UIMainView(Clone)/GroupTop/";
-    private const string Tip = "UIRoot/UIMainView(Clone)/ShopRoot/UIShopView(Clone)/Scroll View/Viewport/ShopContent/GroupItem/UIItemShop(Clone)#4";
+    private const string Tip = "UIRoot/UIMainView(Clone)/ShopRoot/UIShopView(Clone)/GroupItem/UIItemShop(Clone)#4";
 
     /// <summary>No replacement answers: the device clock is the game clock.</summary>
     private static readonly Dictionary<string, string> Offline = NetworkTests.MapTo(NetworkTests.ClosedPort());
 
-    internal static JsonNode Prefs(string save)
-    {
-        return JsonNode.Parse(File.ReadAllText(Path.Combine(save, "PlayerPrefs.json")));
-    }
-
     /// <summary>A number inside one saved JSON text, e.g. ("MatchingDataJson", "MatchingCD").</summary>
     private static int Saved(string save, string key, params string[] path)
     {
-        JsonNode node = JsonNode.Parse((string)Prefs(save)["Strings"][key]);
+        JsonNode node = JsonNode.Parse(PlayerRun.Saved(save, key));
         foreach (string name in path)
         {
             node = node[name];
@@ -34,15 +29,10 @@ public class SaveTests
     /// </summary>
     private static void LeaveFor(string save, int secondsAway, int power, int cooldown, int lastResult)
     {
-        JsonNode prefs = Prefs(save);
-        JsonNode strings = prefs["Strings"];
-        strings["OfflineTime"] = DateTime.UtcNow.AddSeconds(-secondsAway).ToString();
-        JsonNode player = JsonNode.Parse((string)strings["PlayerInfoDataJson"]);
-        player["dicPlayerPackge"]["0"] = power;
-        strings["PlayerInfoDataJson"] = player.ToJsonString();
-        strings["MatchingDataJson"] = "{\"MatchingCD\":" + cooldown + "}";
-        prefs["Ints"]["LastBattleResult"] = lastResult;
-        File.WriteAllText(Path.Combine(save, "PlayerPrefs.json"), prefs.ToJsonString());
+        PlayerRun.SetSaved(save, "OfflineTime", DateTime.UtcNow.AddSeconds(-secondsAway).ToString());
+        PlayerRun.EditSave(save, "PlayerInfoDataJson", player => player["dicPlayerPackge"]["0"] = power);
+        PlayerRun.SetSaved(save, "MatchingDataJson", "{\"MatchingCD\":" + cooldown + "}");
+        PlayerRun.SetSaved(save, "LastBattleResult", lastResult, "Ints");
     }
 
     [Fact]
@@ -50,7 +40,8 @@ public class SaveTests
     {
         string save = PlayerRun.NewSaveFolder();
         // The app is left in the background and never quits: the pause alone saves.
-        PlayerRun.Play(save, Offline, "click UIRoot/UISevenDayView(Clone)/GroupDay1/btnDay", "click UIRoot/UIGuideView(Clone)/btnSkip",
+        PlayerRun.Play(save, Offline, "click UIRoot/UISevenDayView(Clone)/GroupDay1/btnDay", "click UIRoot/UIGuideView(Clone)/btnNext",
+            "click UIRoot/UIGuideView(Clone)/btnNext", "click UIRoot/UIGuideView(Clone)/btnSkip",
             "toggle UIRoot/UIMainView(Clone)/GroupToggle/togShop on", "click " + Tip,
             "click UIRoot/PopupBoxRoot(Clone)/PopupBoxYesOrNoUI(Clone)/btnYes", "pause");
 
