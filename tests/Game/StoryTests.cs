@@ -1,54 +1,8 @@
-using System.Collections.Generic;
 using Xunit;
 
 /// <summary>The story: a chapter's dialogue, its levels, the level end and the chapter's end, played through the player.</summary>
-public class StoryTests
+public class StoryTests : StoryCommands
 {
-    private const string Main = "UIRoot/UIMainView(Clone)/GroupTop/";
-    private const string Chapter1 = "UIRoot/UIMainView(Clone)/StoryRoot/UIMainStoryView(Clone)/Viewport/Content/UIItemMainStory(Clone)";
-    private const string Chapter2 = Chapter1 + "#2";
-    private const string Opera = "UIRoot/UIOperaView(Clone)/";
-    private const string LevelEnd = "UIRoot/UILevelEndView(Clone)/";
-
-    private readonly List<string> commands = new List<string>();
-
-    private static string Mark(int level, string picture, int group)
-    {
-        string half = picture == "Top" ? "TopMask/Top" : "BottomMask/Bottom";
-        return string.Format("click UIRoot/UIBattleView(Clone)/LevelRoot/LevelItem_{0}(Clone)/{1}/Mark{2}/btnClick", level, half, group);
-    }
-
-    /// <summary>Adds a screen command; its output is run.Outputs[index].</summary>
-    private int Screen()
-    {
-        commands.Add("screen");
-        return commands.Count - 1;
-    }
-
-    /// <summary>The loading view, then the dialogue before the level, skipped.</summary>
-    private void Start(string cell)
-    {
-        commands.Add("click " + cell + "/GroupFind/btnStart");
-        commands.Add("wait 3");
-        commands.Add("click " + Opera + "btnSkip");
-        commands.Add("wait 2");
-    }
-
-    private void FindAll(int level)
-    {
-        for (int group = 1; group <= 3; group++) commands.Add(Mark(level, "Top", group));
-        commands.Add("wait 2");
-    }
-
-    /// <summary>The level end's button, then the dialogue after the level, skipped.</summary>
-    private void Leave(string button)
-    {
-        commands.Add("click " + LevelEnd + "GroupWin/" + button);
-        commands.Add("wait 1");
-        commands.Add("click " + Opera + "btnSkip");
-        commands.Add("wait 3");
-    }
-
     [Fact]
     public void Chapter1_PlayedToItsEnd_RewardsOnce_AndOpensChapter2()
     {
@@ -161,9 +115,7 @@ public class StoryTests
     [Fact]
     public void Start_WithTooLittleStamina_OpensAddPower_AndMakesNoRoom()
     {
-        string save = PlayerRun.NewSaveFolder();
-        PlayerRun.Play(save, "quit");
-        PlayerRun.EditSave(save, "PlayerInfoDataJson", info => info["dicPlayerPackge"]["0"] = 0);
+        string save = EditedSave("PlayerInfoDataJson", info => info["dicPlayerPackge"]["0"] = 0);
 
         PlayerRun run = PlayerRun.Play(save, "click " + Chapter1 + "/GroupFind/btnStart", "wait 3", "screen", "quit");
 
