@@ -51,6 +51,8 @@ public class BattleController : ControllerBase
     {
         _battleType = battleType;
         m_IsGamePause = false;
+        // 新的一局没有正在显示的提示
+        TipGroupIndex = -1;
         switch (_battleType)
         {
             case BattleType.PVE:

@@ -193,13 +193,18 @@ public class LevelTests : StoryCommands
     }
 
     [Fact]
-    public void Restart_AfterALoss_ReplaysTheLevel()
+    public void Restart_AfterALoss_ReplaysTheLevel_WithNoHintLeftShowing()
     {
         Start(Chapter1);
+        commands.Add("click " + Battle + "btnProp");
+        commands.Add("wait 2");
         TimeOutAndQuit();
         commands.Add("click " + LevelEnd + "GroupLose/btnRestart");
         commands.Add("wait 2");
         int again = Screen();
+        commands.Add("click " + Battle + "btnProp");
+        commands.Add("wait 2");
+        int hinted = Screen();
         FindAll(1001);
         int won = Screen();
 
@@ -211,6 +216,9 @@ public class LevelTests : StoryCommands
         Assert.InRange(Clock(run.Outputs[again]), 84, 89);
         // The replay costs its stamina again.
         Assert.Contains(Main + "lblPower  Text \"3\"", run.Outputs[again]);
+        Assert.DoesNotContain("picTip", run.Outputs[again]);
+        Assert.Contains(Picture + "TopMask/Top/Mark1/picTip", run.Outputs[hinted]);
+        Assert.Contains(Battle + "btnProp/lblPropNum  Text \"1\"", run.Outputs[hinted]);
         Assert.Contains(LevelEnd + "lblResult  Text \"成功！\"", run.Outputs[won]);
         Assert.Contains(LevelEnd + "GroupFind/lblFindCount  Text \"3/3\"", run.Outputs[won]);
     }
