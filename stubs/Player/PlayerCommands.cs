@@ -39,10 +39,10 @@ public class PlayerCommands
     }
 
     /// <summary>
-    /// Runs game time in frames of 1/30 s. While the code waits in real time (Task.Delay) or a web
-    /// request is out, game time does not run ahead of real time, so such waits that fall within
-    /// these seconds finish, at any speed. Paused, no frames run: the seconds pass on the device
-    /// clock alone (seconds / speed of real time).
+    /// Runs game time in frames of 1/30 s. While the code waits in real time (Task.Delay), game time
+    /// does not run ahead of real time, so such waits that fall within these seconds finish, at any
+    /// speed. Paused, no frames run: the seconds pass on the device clock alone (seconds / speed of
+    /// real time).
     /// </summary>
     public void Wait(float seconds)
     {
@@ -56,15 +56,24 @@ public class PlayerCommands
         {
             Frame();
             int ahead = (int)((t - real.Elapsed.TotalSeconds) * 1000);
-            if (ahead > 0 && (Timer.ActiveCount > 0 || Engine.WebRequests > 0))
+            if (ahead > 0 && Timer.ActiveCount > 0)
             {
                 Thread.Sleep(ahead);
             }
         }
     }
 
+    /// <summary>
+    /// A web request that is out gets its answer before the next frame (at most 2 s of real time), so
+    /// the game meets the answer at the same game time at any speed.
+    /// </summary>
     private void Frame()
     {
+        Stopwatch answer = Stopwatch.StartNew();
+        while (Engine.WebRequestsOut && answer.ElapsedMilliseconds < 2000)
+        {
+            Thread.Sleep(1);
+        }
         Engine.Tick(FrameTime);
         if (speed > 0f)
         {

@@ -23,8 +23,17 @@ namespace UnityEngine
         /// </summary>
         public static bool NetworkReachable { get; set; } = Environment.GetEnvironmentVariable("UNITY_STUB_NET") != "off";
 
-        /// <summary>Web requests sent and not yet answered; the player's wait gives them real time.</summary>
-        public static int WebRequests { get; internal set; }
+        private static readonly List<System.Threading.Tasks.Task> webRequests = new List<System.Threading.Tasks.Task>();
+
+        /// <summary>True while a web request the game sent has no answer yet; the player gives it real time.</summary>
+        public static bool WebRequestsOut
+        {
+            get
+            {
+                webRequests.RemoveAll(t => t.IsCompleted);
+                return webRequests.Count > 0;
+            }
+        }
 
         /// <summary>True while posted continuations wait to run or async operations have not finished.</summary>
         public static bool Pending { get { return context.Count > 0 || operations.Count > 0; } }
@@ -77,6 +86,7 @@ namespace UnityEngine
             behaviours.Clear();
             destroyQueue.Clear();
             operations.Clear();
+            webRequests.Clear();
             context.Clear();
             Coroutines.Clear();
             DG.Tweening.DOTween.Clear();
@@ -122,6 +132,11 @@ namespace UnityEngine
         internal static void Post(Action action)
         {
             context.Post(s => action(), null);
+        }
+
+        internal static void AddWebRequest(System.Threading.Tasks.Task request)
+        {
+            webRequests.Add(request);
         }
 
         internal static void AddOperation(Func<bool> poll)

@@ -76,7 +76,7 @@ namespace UnityEngine.Networking
             var cts = new CancellationTokenSource();
             var clock = System.Diagnostics.Stopwatch.StartNew();
             Task<Tuple<long, string, string>> task = Fetch(address, cts.Token);
-            Engine.WebRequests++;
+            Engine.AddWebRequest(task);
             Engine.AddOperation(() =>
             {
                 if (!task.IsCompleted)
@@ -85,7 +85,6 @@ namespace UnityEngine.Networking
                     return false;
                 }
                 cts.Dispose();
-                Engine.WebRequests--;
                 Tuple<long, string, string> r = task.Result;
                 bool networkError = r.Item1 == 0;
                 isHttpError = r.Item1 >= 400;
