@@ -110,6 +110,10 @@ public class PlayerCommands
                 case "screen":
                     output.Write(Screen());
                     break;
+                case "search":
+                    // As the chapter cell's (hidden) search button does.
+                    GameManager.Instance.ControllerManager.GetController<OperaController>().StartSearchGame(int.Parse(words[1]));
+                    break;
                 case "pause":
                     Engine.ApplicationPause(true);
                     break;

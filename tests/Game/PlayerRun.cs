@@ -36,7 +36,7 @@ public class PlayerRun
         File.WriteAllText(file, prefs.ToJsonString());
     }
 
-    public static PlayerRun Play(string saveFolder, params string[] commands)
+    private static Process StartPlayer(string saveFolder)
     {
         ProcessStartInfo info = new ProcessStartInfo("dotnet")
         {
@@ -50,7 +50,12 @@ public class PlayerRun
         info.ArgumentList.Add(saveFolder);
         info.ArgumentList.Add("--speed");
         info.ArgumentList.Add("0");
-        using (Process process = Process.Start(info))
+        return Process.Start(info);
+    }
+
+    public static PlayerRun Play(string saveFolder, params string[] commands)
+    {
+        using (Process process = StartPlayer(saveFolder))
         {
             process.StandardInput.Write(string.Join("\n", commands) + "\n");
             process.StandardInput.Close();
@@ -72,6 +77,44 @@ public class PlayerRun
             }
             run.Add(current);
             return run;
+        }
+    }
+
+    /// <summary>
+    /// A player left running, for play that depends on what the screen shows (random targets):
+    /// each Send plays one command and returns what it printed.
+    /// </summary>
+    public sealed class Session : IDisposable
+    {
+        private readonly Process process;
+
+        public Session(string saveFolder)
+        {
+            process = StartPlayer(saveFolder);
+            Send("#");
+        }
+
+        public string Send(string command)
+        {
+            // A comment line is echoed and does nothing: its echo ends the command's output.
+            process.StandardInput.Write(command + "\n# sent\n");
+            process.StandardInput.Flush();
+            StringBuilder output = new StringBuilder();
+            string line;
+            while ((line = process.StandardOutput.ReadLine()) != null && line != "> # sent")
+            {
+                if (!line.StartsWith("> ")) output.Append(line).Append('\n');
+            }
+            return output.ToString();
+        }
+
+        public void Dispose()
+        {
+            process.StandardInput.Write("quit\n");
+            process.StandardInput.Close();
+            process.StandardOutput.ReadToEnd();
+            Assert.True(process.WaitForExit(60000), "the player did not exit");
+            process.Dispose();
         }
     }
 
