@@ -57,23 +57,7 @@ public class PlayerRun
     /// <summary>environment: variables for the player process (UNITY_STUB_URL_MAP, UNITY_STUB_NET, TZ).</summary>
     public static PlayerRun Play(string saveFolder, IDictionary<string, string> environment, params string[] commands)
     {
-        ProcessStartInfo info = new ProcessStartInfo("dotnet")
-        {
-            RedirectStandardInput = true,
-            RedirectStandardOutput = true,
-            StandardOutputEncoding = Encoding.UTF8,
-            UseShellExecute = false,
-        };
-        info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
-        info.ArgumentList.Add("--save");
-        info.ArgumentList.Add(saveFolder);
-        info.ArgumentList.Add("--speed");
-        info.ArgumentList.Add("0");
-        foreach (KeyValuePair<string, string> variable in environment ?? new Dictionary<string, string>())
-        {
-            info.Environment[variable.Key] = variable.Value;
-        }
-        using (Process process = Process.Start(info))
+        using (Process process = StartPlayer(saveFolder, environment))
         {
             process.StandardInput.Write(string.Join("\n", commands) + "\n");
             process.StandardInput.Close();
@@ -95,6 +79,68 @@ public class PlayerRun
             }
             run.Add(current);
             return run;
+        }
+    }
+
+    private static Process StartPlayer(string saveFolder, IDictionary<string, string> environment)
+    {
+        ProcessStartInfo info = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            StandardOutputEncoding = Encoding.UTF8,
+            UseShellExecute = false,
+        };
+        info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
+        info.ArgumentList.Add("--save");
+        info.ArgumentList.Add(saveFolder);
+        info.ArgumentList.Add("--speed");
+        info.ArgumentList.Add("0");
+        foreach (KeyValuePair<string, string> variable in environment ?? new Dictionary<string, string>())
+        {
+            info.Environment[variable.Key] = variable.Value;
+        }
+        return Process.Start(info);
+    }
+
+    /// <summary>
+    /// A player kept running, for a test that chooses its next command by what the screen shows
+    /// (random targets, what the robots drew). Send plays commands and returns what they printed.
+    /// </summary>
+    public sealed class Session : IDisposable
+    {
+        private readonly Process process;
+        private int sent;
+
+        public Session(string saveFolder, IDictionary<string, string> environment = null)
+        {
+            process = StartPlayer(saveFolder, environment);
+            Send();
+        }
+
+        public string Send(params string[] commands)
+        {
+            // The player echoes a comment line too: its echo ends this batch's output.
+            string end = "# end " + ++sent;
+            process.StandardInput.Write(string.Join("\n", commands) + "\n" + end + "\n");
+            process.StandardInput.Flush();
+            StringBuilder text = new StringBuilder();
+            string line;
+            while ((line = process.StandardOutput.ReadLine()) != null && line != "> " + end)
+            {
+                if (!line.StartsWith("> ")) text.Append(line).Append('\n');
+            }
+            Assert.True(line != null, "the player stopped");
+            return text.ToString();
+        }
+
+        public void Dispose()
+        {
+            process.StandardInput.Write("quit\n");
+            process.StandardInput.Close();
+            process.StandardOutput.ReadToEnd();
+            Assert.True(process.WaitForExit(60000), "the player did not exit");
+            process.Dispose();
         }
     }
 
