@@ -23,6 +23,8 @@ public class PopupBoxTipUI : PopupBoxUIBase
     /// <param name="text"></param>
     public void SetText(string text)
     {
+        // 上一条提示关闭后界面已隐藏，再次提示时重新显示
+        Show(true);
         lblText.text = text;
         // Stops the pending close so a fresh tip gets its full delay.
         if (close != null && close.IsRuning)

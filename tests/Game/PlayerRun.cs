@@ -36,7 +36,7 @@ public class PlayerRun
         File.WriteAllText(file, prefs.ToJsonString());
     }
 
-    public static PlayerRun Play(string saveFolder, params string[] commands)
+    private static ProcessStartInfo Info(string saveFolder)
     {
         ProcessStartInfo info = new ProcessStartInfo("dotnet")
         {
@@ -50,7 +50,12 @@ public class PlayerRun
         info.ArgumentList.Add(saveFolder);
         info.ArgumentList.Add("--speed");
         info.ArgumentList.Add("0");
-        using (Process process = Process.Start(info))
+        return info;
+    }
+
+    public static PlayerRun Play(string saveFolder, params string[] commands)
+    {
+        using (Process process = Process.Start(Info(saveFolder)))
         {
             process.StandardInput.Write(string.Join("\n", commands) + "\n");
             process.StandardInput.Close();
@@ -80,5 +85,45 @@ public class PlayerRun
         if (Start == null) Start = text.ToString();
         else Outputs.Add(text.ToString());
         text.Clear();
+    }
+
+    /// <summary>
+    /// A player kept running, for a test that chooses its next command by what the screen shows
+    /// (what the robots drew). Send plays commands and returns what they printed.
+    /// </summary>
+    public sealed class Session : IDisposable
+    {
+        private readonly Process process;
+        private int sent;
+
+        public Session(string saveFolder)
+        {
+            process = Process.Start(Info(saveFolder));
+        }
+
+        public string Send(params string[] commands)
+        {
+            // The player echoes a comment line too: its echo ends this batch's output.
+            string end = "# end " + ++sent;
+            process.StandardInput.Write(string.Join("\n", commands) + "\n" + end + "\n");
+            process.StandardInput.Flush();
+            StringBuilder text = new StringBuilder();
+            string line;
+            while ((line = process.StandardOutput.ReadLine()) != null && line != "> " + end)
+            {
+                text.Append(line).Append('\n');
+            }
+            Assert.True(line != null, "the player stopped");
+            return text.ToString();
+        }
+
+        public void Dispose()
+        {
+            process.StandardInput.Write("quit\n");
+            process.StandardInput.Close();
+            process.StandardOutput.ReadToEnd();
+            process.WaitForExit(60000);
+            process.Dispose();
+        }
     }
 }
