@@ -51,12 +51,24 @@ public class PlayerCommands
             Thread.Sleep(speed > 0f ? (int)(seconds * 1000f / speed) : 0);
             return;
         }
-        Stopwatch real = Stopwatch.StartNew();
+        // From the frame a real-time wait starts, game time keeps pace with real time.
+        Stopwatch real = null;
+        float since = 0f;
         for (float t = FrameTime; t <= seconds + FrameTime / 2f; t += FrameTime)
         {
             Frame();
-            int ahead = (int)((t - real.Elapsed.TotalSeconds) * 1000);
-            if (ahead > 0 && Timer.ActiveCount > 0)
+            if (Timer.ActiveCount == 0)
+            {
+                real = null;
+                continue;
+            }
+            if (real == null)
+            {
+                real = Stopwatch.StartNew();
+                since = t;
+            }
+            int ahead = (int)((t - since - real.Elapsed.TotalSeconds) * 1000);
+            if (ahead > 0)
             {
                 Thread.Sleep(ahead);
             }

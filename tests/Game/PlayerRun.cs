@@ -105,7 +105,8 @@ public class PlayerRun
 
     /// <summary>
     /// A player kept running, for a test that chooses its next command by what the screen shows
-    /// (random targets, what the robots drew). Send plays commands and returns what they printed.
+    /// (random targets, what the robots drew). Send plays commands and returns what they printed,
+    /// with their echoes.
     /// </summary>
     public sealed class Session : IDisposable
     {
@@ -128,7 +129,7 @@ public class PlayerRun
             string line;
             while ((line = process.StandardOutput.ReadLine()) != null && line != "> " + end)
             {
-                if (!line.StartsWith("> ")) text.Append(line).Append('\n');
+                text.Append(line).Append('\n');
             }
             Assert.True(line != null, "the player stopped");
             return text.ToString();
