@@ -7,9 +7,13 @@ using System.Text;
 
 public static class Program
 {
+    private static TimeSpan clockOffset = TimeSpan.Zero;
+
     /// <summary>
     /// Options: --port N (default 8086; 0 picks a free one), --config DIR (the config files, default
-    /// ChannelConfig beside the program). Prints the address, then answers until stopped.
+    /// ChannelConfig beside the program), --time INSTANT (the time page's clock starts there, e.g.
+    /// 2026-01-01T07:59:00Z, and runs on; default the machine's clock). Prints the address, then
+    /// answers until stopped.
     /// </summary>
     public static void Main(string[] args)
     {
@@ -19,6 +23,7 @@ public static class Program
         {
             if (args[i] == "--port") port = int.Parse(args[i + 1]);
             if (args[i] == "--config") config = args[i + 1];
+            if (args[i] == "--time") clockOffset = DateTimeOffset.Parse(args[i + 1]) - DateTimeOffset.UtcNow;
         }
         if (port == 0)
         {
@@ -48,7 +53,7 @@ public static class Program
         string body = null;
         if (name == "time5a.pr")
         {
-            body = "0=" + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            body = "0=" + (DateTimeOffset.UtcNow + clockOffset).ToUnixTimeMilliseconds();
         }
         else if (name.Length > 0 && File.Exists(file))
         {
