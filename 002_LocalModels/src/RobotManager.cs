@@ -113,6 +113,8 @@ public class RobotManager
 
     private void InstanceOnActionOnBattleRelease()
     {
+        // The match is over: its robots no longer follow network changes.
+        listRobotInfo.Clear();
     }
 
     private void InstanceOnActionOnStartBattle()
@@ -141,7 +143,8 @@ public class RobotManager
     {
         if (isHaveNet)
         {
-            if (listRobotInfo.Count > 0)
+            // The first connection has no drop before it, so nothing is charged.
+            if (listRobotInfo.Count > 0 && offlineTime != default(DateTime))
             {
                 int offlineSeconds = (int)(GameManager.Instance.GameTime - offlineTime).TotalSeconds;
                 int battleTime = GameManager.Instance.RoomManager.BattleManager.GameTime;

@@ -11,25 +11,25 @@ using Xunit;
 /// </summary>
 public class PvpTests
 {
-    private const string Tab = "toggle UIRoot/UIMainView(Clone)/GroupToggle/togPVP on";
-    private const string Rank = "UIRoot/UIMainView(Clone)/PVPRoot/UIRankView(Clone)/GroupInfo/";
-    private const string Start = "click " + Rank + "btnStart";
-    private const string Battle = "UIRoot/UIBattleView(Clone)/";
+    internal const string Tab = "toggle UIRoot/UIMainView(Clone)/GroupToggle/togPVP on";
+    internal const string Rank = "UIRoot/UIMainView(Clone)/PVPRoot/UIRankView(Clone)/GroupInfo/";
+    internal const string Start = "click " + Rank + "btnStart";
+    internal const string Battle = "UIRoot/UIBattleView(Clone)/";
     private const string Slot = Battle + "Top/GroupPlayer/UIPlayerItem";
-    private const string RoundEnd = "UIRoot/UIRoundEndView(Clone)/";
+    internal const string RoundEnd = "UIRoot/UIRoundEndView(Clone)/";
     private const string Row = RoundEnd + "GroupInfo/List/MatchEndPlayerItem";
-    private const string Self = "名侦探";
+    internal const string Self = "名侦探";
     /// <summary>Two pictures of 90 seconds (Level_Item).</summary>
     private const int RoundSeconds = 180;
 
-    private class Player
+    internal class Player
     {
         public string Name;
         public int Rank;
         public int Score;
     }
 
-    private static string Text(string screen, string path)
+    internal static string Text(string screen, string path)
     {
         Match m = Regex.Match(screen, "^" + Regex.Escape(path) + "  Text \"(.*)\"$", RegexOptions.Multiline);
         return m.Success ? m.Groups[1].Value : null;
@@ -53,7 +53,7 @@ public class PvpTests
         return players;
     }
 
-    private static List<Player> Slots(string screen)
+    internal static List<Player> Slots(string screen)
     {
         return Players(screen, Slot, "lblPlayerName", "lblPlayerRank", "lblPlayerScore");
     }
@@ -64,7 +64,7 @@ public class PvpTests
     }
 
     /// <summary>Seconds of game time, one by one (the code's real-time waits finish within each), until the screen shows what is asked.</summary>
-    private static string WaitFor(PlayerRun.Session player, Func<string, bool> shown, int seconds = 40)
+    internal static string WaitFor(PlayerRun.Session player, Func<string, bool> shown, int seconds = 40)
     {
         for (int i = 0; i < seconds; i++)
         {
@@ -75,7 +75,7 @@ public class PvpTests
     }
 
     /// <summary>Starts matching on the PVP tab and waits for the round's screen.</summary>
-    private static string Match(PlayerRun.Session player)
+    internal static string Match(PlayerRun.Session player)
     {
         player.Send(Start);
         return WaitFor(player, s => s.Contains(Slot + "1/lblPlayerName") && !s.Contains(RoundEnd));
