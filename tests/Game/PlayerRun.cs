@@ -96,7 +96,8 @@ public class PlayerRun
         info.ArgumentList.Add(saveFolder);
         info.ArgumentList.Add("--speed");
         info.ArgumentList.Add("0");
-        foreach (KeyValuePair<string, string> variable in environment ?? new Dictionary<string, string>())
+        // Unless a test says otherwise, no outside server answers: the code's addresses lead to a closed port.
+        foreach (KeyValuePair<string, string> variable in environment ?? NetworkTests.MapTo(NetworkTests.ClosedPort()))
         {
             info.Environment[variable.Key] = variable.Value;
         }
