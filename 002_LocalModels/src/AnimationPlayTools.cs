@@ -25,11 +25,10 @@ public class AnimationPlayTools : MonoBehaviour
 
     private void OnEnable()
     {
-        // Subscribes on every enable with no matching unsubscribe, so each disable and enable
-        // cycle adds one more handler and callbacks can fire repeatedly.
         var behaviors = animator.GetBehaviours<StateBehaviorEvent>();
         foreach (var item in behaviors)
         {
+            item.ExitEvent -= ExitEvent;
             item.ExitEvent += ExitEvent;
 
         }

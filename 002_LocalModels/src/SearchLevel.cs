@@ -285,6 +285,8 @@ public class SearchLevel : MonoBehaviour
     /// </summary>
     public void OnCheckGameEnd()
     {
+        //判断游戏是否结束
+        if (SingletonMono<GameManager>.Instance.RoomManager.IsBattleEnd) return;
         // Counts must match first; the loop then checks that every target is flagged true.
         if (dicSearchItem.Count == dicAllSearchElement.Count)
         {

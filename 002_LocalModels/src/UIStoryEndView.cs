@@ -51,11 +51,7 @@ public class UIStoryEndView : UIBase
     private void OnBtnOkClick()
     {
         SingleBase<UIManager>.getInstance.Close<UIStoryEndView>();
-        // 最后一节剧情结束后没有其他界面接手，回到主界面
-        var mainView = SingleBase<UIManager>.getInstance.GetView<UIMainView>();
-        if (mainView == null || !mainView.gameObject.activeSelf)
-        {
-            _ = SingleBase<UIManager>.getInstance.Open<UIMainView>();
-        }
+        // 最后一节剧情结束后没有其他界面接手，回到主界面（已打开时也刷新）
+        _ = SingleBase<UIManager>.getInstance.Open<UIMainView>();
     }
 }

@@ -40,7 +40,7 @@ namespace UnityEngine
 
         /// <summary>
         /// One frame: continuations posted to the loop, async operations, Start, Update, coroutines,
-        /// animators, tweens, end-of-frame coroutines, then the destroys of this frame.
+        /// animators, particle systems, tweens, end-of-frame coroutines, then the destroys of this frame.
         /// </summary>
         public static void Tick(float deltaTime)
         {
@@ -52,6 +52,7 @@ namespace UnityEngine
             RunUpdates();
             Coroutines.Run(false);
             Animator.UpdateAll(Time.deltaTime);
+            ParticleSystem.UpdateAll(Time.deltaTime);
             DG.Tweening.DOTween.UpdateAll();
             Coroutines.Run(true);
             RunDestroys();
@@ -91,6 +92,7 @@ namespace UnityEngine
             Coroutines.Clear();
             DG.Tweening.DOTween.Clear();
             Animator.Clear();
+            ParticleSystem.Clear();
             Input.Clear();
             EventSystems.PointerDispatch.Clear();
             UnityEngine.AddressableAssets.Addressables.ClearCache();
@@ -241,6 +243,7 @@ namespace UnityEngine
             foreach (Component c in Gather(go))
             {
                 if (c is MonoBehaviour mb && !mb.destroyed && mb.gameObject.activeInHierarchy) Activate(mb);
+                else if (c is ParticleSystem ps && c.gameObject.activeInHierarchy) ps.PlayOnActive();
             }
         }
 

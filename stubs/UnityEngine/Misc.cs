@@ -99,10 +99,51 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Nothing is simulated, so there are never particles to clear.</summary>
+    /// <summary>What a particle system does with its object when it stops (set on the prefab).</summary>
+    public enum ParticleSystemStopAction
+    {
+        None,
+        Disable,
+    }
+
+    /// <summary>
+    /// No particles are simulated. It plays for duration seconds each time its object becomes
+    /// active (play on awake), then carries out its stopAction, as in Unity.
+    /// </summary>
     public sealed class ParticleSystem : Component
     {
+        private static readonly List<ParticleSystem> playing = new List<ParticleSystem>();
         private bool emissionEnabled = true;
+        private float duration = 5f;
+        private ParticleSystemStopAction stopAction;
+        [NonSerialized] private float remaining;
+
+        internal void PlayOnActive()
+        {
+            remaining = duration;
+            if (!playing.Contains(this)) playing.Add(this);
+        }
+
+        internal static void UpdateAll(float deltaTime)
+        {
+            foreach (ParticleSystem p in playing.ToArray())
+            {
+                if (!p || !p.gameObject.activeInHierarchy)
+                {
+                    playing.Remove(p);
+                    continue;
+                }
+                p.remaining -= deltaTime;
+                if (p.remaining > 0f) continue;
+                playing.Remove(p);
+                if (p.stopAction == ParticleSystemStopAction.Disable) p.gameObject.SetActive(false);
+            }
+        }
+
+        internal static void Clear()
+        {
+            playing.Clear();
+        }
 
         public struct EmissionModule
         {

@@ -113,7 +113,10 @@ public class LevelTests : StoryCommands
         PlayerRun run = Play();
 
         Assert.InRange(Clock(run.Outputs[before]) - Clock(run.Outputs[slow]), 12, 20);
-        Assert.Contains("UIRoot/UIClickErrorItem(Clone)#3", run.Outputs[slow]);
+        // Each miss mark hides itself, and a later miss takes a hidden one again.
+        Assert.DoesNotContain("UIClickErrorItem", run.Outputs[slow]);
+        Assert.Contains("UIRoot/UIClickErrorItem(Clone)", run.Outputs[quick]);
+        Assert.DoesNotContain("UIRoot/UIClickErrorItem(Clone)#3", run.Outputs[quick]);
         Assert.DoesNotContain("UIPenaltyItem", run.Outputs[slow]);
         Assert.InRange(Clock(run.Outputs[drained]) - Clock(run.Outputs[quick]), 30, 35);
     }
@@ -207,6 +210,14 @@ public class LevelTests : StoryCommands
         int hinted = Screen();
         FindAll(1001);
         int won = Screen();
+        // The main menu stays open under the replay; the chapter's end still refreshes it.
+        Leave("btnNext");
+        commands.Add("click " + Opera + "btnSkip");
+        commands.Add("wait 2");
+        FindAll(1002);
+        Leave("btnNext");
+        commands.Add("click UIRoot/UIStoryEndView(Clone)/btnOk");
+        int home = Screen();
 
         PlayerRun run = Play();
 
@@ -221,6 +232,8 @@ public class LevelTests : StoryCommands
         Assert.Contains(Battle + "btnProp/lblPropNum  Text \"1\"", run.Outputs[hinted]);
         Assert.Contains(LevelEnd + "lblResult  Text \"成功！\"", run.Outputs[won]);
         Assert.Contains(LevelEnd + "GroupFind/lblFindCount  Text \"3/3\"", run.Outputs[won]);
+        Assert.Contains(Chapter1 + "/GroupFind/lblStoryProgress  Text \"2/2\"", run.Outputs[home]);
+        Assert.DoesNotContain(Chapter2 + "/picMask", run.Outputs[home]);
     }
 
     [Fact]

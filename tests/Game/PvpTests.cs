@@ -177,6 +177,12 @@ public class PvpTests
             Assert.Equal("开始匹配", Text(screens[1], Rank + "btnStart/lblStartMatchingText"));
             Assert.DoesNotContain("UIMatchingCDView", screens[2]);
             Assert.Contains(Rank + "GroupMatching/lblMatchDuration", screens[2]);
+
+            // A second match in the same start plays its first round once.
+            WaitFor(player, s => s.Contains(Slot + "1/lblPlayerName") && !s.Contains(RoundEnd));
+            player.Send("wait " + (RoundSeconds - 15));
+            string end = WaitFor(player, s => s.Contains(RoundEnd + "lblTimer"), 60);
+            Assert.Equal("回合：1/2", Text(end, RoundEnd + "lblRound"));
         }
     }
 

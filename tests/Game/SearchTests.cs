@@ -39,14 +39,15 @@ public class SearchTests
         return game.Send("screen");
     }
 
-    /// <summary>Finds every target; before the last, the round has not ended.</summary>
+    /// <summary>Finds every target, the last two together; before the last, the round has not ended.</summary>
     private static string Win(PlayerRun.Session game, string screen)
     {
-        for (int found = 0; found < 7; found++)
+        for (int found = 0; found < 6; found++)
         {
             Assert.Contains(Battle + "Top/GroupSearch/lblFoundText  Text \"" + found + "/7\"", screen);
             Assert.DoesNotContain("UISearchLevelEndView", screen);
-            game.Send("click " + Shown(screen)[Targets(screen)[0]] + "/btnClick");
+            List<int> targets = found < 5 ? Targets(screen).Take(1).ToList() : Targets(screen);
+            game.Send(targets.Select(t => "click " + Shown(screen)[t] + "/btnClick").ToArray());
             game.Send("wait 3");
             screen = game.Send("screen");
         }

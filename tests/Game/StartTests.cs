@@ -10,7 +10,7 @@ public class StartTests
     public void Start_ShowsTheMainMenu_AndASecondStartBringsThePlayerBack()
     {
         string save = PlayerRun.NewSaveFolder();
-        PlayerRun first = PlayerRun.Play(save, "screen", "click " + SevenDay + "GroupDay1/btnDay", "screen", "quit");
+        PlayerRun first = PlayerRun.Play(save, "screen", "click " + SevenDay + "GroupDay1/btnDay", "screen", PvpTests.Tab, "screen", "quit");
 
         Assert.Contains("[Analytics] GameStart", first.Start);
         string screen = first.Outputs[0];
@@ -29,6 +29,10 @@ public class StartTests
         Assert.Contains(Story + "#2/lblIndex  Text \"第2章\"", screen);
         Assert.Contains(Story + "#2/picMask", screen);
         Assert.DoesNotContain(Story + "#2/GroupFind/btnStart", screen);
+        // The story tab is selected, so another tab takes its place.
+        Assert.Contains("UIRoot/UIMainView(Clone)/GroupToggle/togStory  Toggle on", screen);
+        Assert.DoesNotContain("StoryRoot/", first.Outputs[4]);
+        Assert.Contains("PVPRoot/UIRankView(Clone)", first.Outputs[4]);
 
         // Day 1 is claimable (its "can't get" mark is hidden); the later days are not.
         Assert.DoesNotContain(SevenDay + "GroupDay1/picCanGet", screen);
