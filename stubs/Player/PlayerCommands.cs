@@ -53,8 +53,8 @@ public class PlayerCommands
         }
         // From the frame a real-time wait starts, game time keeps pace with real time.
         Stopwatch real = null;
-        float since = 0f;
-        for (float t = FrameTime; t <= seconds + FrameTime / 2f; t += FrameTime)
+        double since = 0d;
+        for (double t = FrameTime; t <= seconds + FrameTime / 2f; t += FrameTime)
         {
             Frame();
             if (Timer.ActiveCount == 0)
@@ -157,6 +157,8 @@ public class PlayerCommands
                     Engine.NetworkReachable = words[1] == "on";
                     break;
                 case "quit":
+                    // As a phone closes a game: to the background first, then quit.
+                    if (!paused) Engine.ApplicationPause(true);
                     Engine.ApplicationQuit();
                     return false;
                 default:

@@ -31,7 +31,7 @@ namespace UnityEngine
         internal bool finished;
         // what the coroutine waits for
         internal int resumeFrame;
-        internal float resumeTime = -1f;
+        internal double resumeTime = -1d;
         internal bool endOfFrame;
         internal Coroutine waitCoroutine;
         internal AsyncOperation waitOperation;
@@ -104,7 +104,7 @@ namespace UnityEngine
             if (co.endOfFrame) return true;
             if (co.waitCoroutine != null) return co.waitCoroutine.finished;
             if (co.waitOperation != null) return co.waitOperation.isDone;
-            if (co.resumeTime >= 0f) return Time.time + 1e-4f >= co.resumeTime;
+            if (co.resumeTime >= 0d) return Time.clock + 1e-4d >= co.resumeTime;
             return Time.frameCount >= co.resumeFrame;
         }
 
@@ -113,7 +113,7 @@ namespace UnityEngine
             co.endOfFrame = false;
             co.waitCoroutine = null;
             co.waitOperation = null;
-            co.resumeTime = -1f;
+            co.resumeTime = -1d;
             while (!co.finished)
             {
                 IEnumerator top = co.stack.Peek();
@@ -145,7 +145,7 @@ namespace UnityEngine
                     co.stack.Push(nested);
                     continue;
                 }
-                if (y is WaitForSeconds ws) co.resumeTime = Time.time + ws.seconds;
+                if (y is WaitForSeconds ws) co.resumeTime = Time.clock + ws.seconds;
                 else if (y is WaitForEndOfFrame) co.endOfFrame = true;
                 else if (y is Coroutine other) co.waitCoroutine = other;
                 else if (y is AsyncOperation op) co.waitOperation = op;

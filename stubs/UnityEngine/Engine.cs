@@ -515,9 +515,11 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>The engine keeps its clock in double, so it stays exact in long plays; scripts read it as float.</summary>
     public static class Time
     {
-        public static float time { get; private set; }
+        internal static double clock { get; private set; }
+        public static float time { get { return (float)clock; } }
         public static float deltaTime { get; private set; }
         public static int frameCount { get; private set; }
 
@@ -525,12 +527,12 @@ namespace UnityEngine
         {
             frameCount++;
             deltaTime = dt;
-            time += dt;
+            clock += dt;
         }
 
         internal static void Reset()
         {
-            time = 0f;
+            clock = 0d;
             deltaTime = 0f;
             frameCount = 0;
         }

@@ -58,7 +58,9 @@ public class SaveTests
     public void TimeAway_AddsTheStaminaItEarned_AndRunsTheCooldownDown()
     {
         string save = PlayerRun.NewSaveFolder();
-        PlayerRun.Play(save, Offline, "pause", "quit");
+        // A plain quit leaves the stamp, as a phone's close does.
+        PlayerRun.Play(save, Offline, "quit");
+        Assert.InRange((DateTime.UtcNow - NetworkTests.Stamp(save)).TotalSeconds, -60, 60);
 
         LeaveFor(save, 4000, 2, 0, -1);
         PlayerRun back = PlayerRun.Play(save, Offline, "screen", "quit");
@@ -96,9 +98,13 @@ public class SaveTests
         LeaveFor(save, 0, 2, 0, -1);
 
         // At full speed 100 s of play take far less on the device clock, so the pause stamp is ahead of it.
-        PlayerRun.Play(save, Offline, "wait 100", "pause", "resume", "quit");
-        DateTime stamp = NetworkTests.Stamp(save);
-        Assert.True(stamp > DateTime.UtcNow.AddSeconds(60), stamp.ToString());
+        using (PlayerRun.Session player = new PlayerRun.Session(save, Offline))
+        {
+            player.Send("wait 100", "pause");
+            DateTime stamp = NetworkTests.Stamp(save);
+            Assert.True(stamp > DateTime.UtcNow.AddSeconds(60), stamp.ToString());
+            player.Send("resume");
+        }
         Assert.InRange(Saved(save, "PowerAddController", "powerAddTime"), 100, 110);
     }
 
