@@ -130,7 +130,7 @@ public class ActorBattleData
                 levelId = dicIndexPool.First().Key;
             }
 
-            if (dicIndexPool[levelId].Count > 0)
+            if (dicIndexPool.ContainsKey(levelId) && dicIndexPool[levelId].Count > 0)
             {
                 int index = Random.Range(0, dicIndexPool[levelId].Count);
                 groupIndex = dicIndexPool[levelId][index];

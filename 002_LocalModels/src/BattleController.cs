@@ -227,13 +227,10 @@ public class BattleController : ControllerBase
             {
                 case GameItemType.ItemMask:
                     _battleView.ShowGameItemMask(true, 0);
-                    // The mask is shown even if the item cost fails; only the timed close depends
-                    // on a successful cost.
-                    if (SingletonMono<GameManager>.Instance.PlayerInfo.CostRes(itemId, 1))
-                    {
-                        //启动协程 创建超时事件
-                        YieldCloseGameItemMask(dataItem.DataTemp.ItemSP);
-                    }
+                    // The mask closes after its time whether or not the item cost succeeds.
+                    SingletonMono<GameManager>.Instance.PlayerInfo.CostRes(itemId, 1);
+                    //启动协程 创建超时事件
+                    YieldCloseGameItemMask(dataItem.DataTemp.ItemSP);
                     break;
                 case GameItemType.ItemTip:
                     {

@@ -135,6 +135,13 @@ public class BattleManager
             SearchLevelManager.ReleaseLevelItem();
         }
 
+        // The penalty decay ends with the battle.
+        if (yieldPenalty != null)
+        {
+            yieldPenalty.Stop();
+            yieldPenalty = null;
+        }
+
         SingleBase<UIManager>.getInstance.Close<UIBattleView>(null);
     }
 
@@ -189,12 +196,12 @@ public class BattleManager
             }
         }
 
-        // The tick sound plays only when the step size differs from the previous call, so a steady
-        // countdown of equal steps sounds once rather than every tick.
-        if (flag && lastTime != add)
+        // The tick sound plays only when the shown second differs from the last tick, so it sounds
+        // once a second however often this is called.
+        if (flag && lastTime != GameTime)
         {
             SingleBase<SoundManager>.getInstance.PlaySound(SoundName.Tiktok, false);
-            lastTime = add;
+            lastTime = GameTime;
         }
 
         SingleBase<UIManager>.getInstance.GetView<UIBattleView>().PlayPropAnimation(flag);

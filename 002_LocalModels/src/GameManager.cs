@@ -69,7 +69,7 @@ public class GameManager : SingletonMono<GameManager>
 
             if (view.gameObject.activeSelf)
             {
-                view.Show(true);
+                view.Show(false);
             }
         }
     }

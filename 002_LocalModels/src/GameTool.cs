@@ -225,7 +225,7 @@ public static class GameTool
     }
 
     /// <summary>
-    /// 世界坐标转屏幕坐标
+    /// 世界坐标转UI坐标
     /// </summary>
     /// <param name="woldPos"></param>
     /// <returns></returns>
@@ -235,7 +235,7 @@ public static class GameTool
         Vector2 UGUIPos;
         RectTransformUtility.ScreenPointToLocalPointInRectangle(SingletonMono<GameManager>.Instance.UIRoot, pos, Camera.main,
         out UGUIPos);
-        return pos;
+        return UGUIPos;
     }
 
     /// <summary>
@@ -326,8 +326,7 @@ public static class GameTool
     }
 
     /// <summary>
-    /// Only the first point decides the result, because the loop returns or breaks on its first
-    /// element.
+    /// True when any of the points is in the camera's view.
     /// </summary>
     public static bool IsVisible(Camera camera, Vector3[] worldPositions)
     {
@@ -347,7 +346,7 @@ public static class GameTool
             }
             else
             {
-                break;
+                continue;
             }
         }
         return false;
@@ -360,18 +359,18 @@ public static class GameTool
     /// <returns></returns>
     public static string Vector3ToString(this Vector3 from)
     {
-        // Both this and parsing use the current culture, so a comma decimal separator breaks the
-        // round trip.
-        string x = ((float)System.Math.Round(from.x, 2)).ToString();
-        string y = ((float)System.Math.Round(from.y, 2)).ToString();
-        string z = ((float)System.Math.Round(from.z, 2)).ToString();
+        // Both this and parsing use the invariant culture, so a comma decimal separator cannot
+        // break the round trip.
+        string x = ((float)System.Math.Round(from.x, 2)).ToString(CultureInfo.InvariantCulture);
+        string y = ((float)System.Math.Round(from.y, 2)).ToString(CultureInfo.InvariantCulture);
+        string z = ((float)System.Math.Round(from.z, 2)).ToString(CultureInfo.InvariantCulture);
         return $"{x},{y},{z}";
     }
 
     public static Vector3 StringToVector3(this string from)
     {
         var refer = from.Split(',');
-        return new Vector3(float.Parse(refer[0]), float.Parse(refer[1]), float.Parse(refer[2]));
+        return new Vector3(float.Parse(refer[0], CultureInfo.InvariantCulture), float.Parse(refer[1], CultureInfo.InvariantCulture), float.Parse(refer[2], CultureInfo.InvariantCulture));
     }
 
     #endregion
@@ -469,13 +468,17 @@ public static class GameTool
         int randomN = 0;
         for (int k = 0; k < count; k++)
         {
+            // An emptied pool ends the draw early, with fewer ids than asked for.
+            if (listAllId.Count == 0)
+            {
+                break;
+            }
             randomN = Random.Range(0, listAllId.Count);
             int id = listAllId[randomN];
             result.Add(id);
             if (!canRepeat)
             {
-                // Removing every copy of the id prevents repeats, but when weights are zero the
-                // pool can empty and Range then returns 0, which throws.
+                // Removing every copy of the id prevents repeats.
                 listAllId.RemoveAll((o) => o == id);
             }
         }

@@ -60,11 +60,8 @@ public class PopupBoxYesUI : PopupBoxUIBase
             lblBtnYesText.text = data.btnYesText;
         }
 
-        if (data.icon != null)
-        {
-            // When an icon is present the raw image and the sprite image are mutually exclusive.
-            picIcon.gameObject.SetActive(!data.isRawIcon);
-        }
+        // The raw image and the sprite image are mutually exclusive.
+        picIcon.gameObject.SetActive(!data.isRawIcon);
         picRawIcon.gameObject.SetActive(data.isRawIcon);
         if (data.isRawIcon)
         {

@@ -136,15 +136,15 @@ public class RobotManager
 
     DateTime offlineTime;
     /// <summary>
-    /// On reconnect, offline time is charged to the battle clock and the robots are fast-forwarded.
-    /// If the offline time exceeds the time left, the game ends.
+    /// On reconnect during a round the robots play, offline time is charged to the battle clock and
+    /// the robots are fast-forwarded. If the offline time exceeds the time left, the game ends.
     /// </summary>
     private void InstanceOnActionOnHaveNetChange(bool isHaveNet)
     {
         if (isHaveNet)
         {
             // The first connection has no drop before it, so nothing is charged.
-            if (listRobotInfo.Count > 0 && offlineTime != default(DateTime))
+            if (isThink && listRobotInfo.Count > 0 && offlineTime != default(DateTime))
             {
                 int offlineSeconds = (int)(GameManager.Instance.GameTime - offlineTime).TotalSeconds;
                 int battleTime = GameManager.Instance.RoomManager.BattleManager.GameTime;
@@ -182,9 +182,13 @@ public class RobotManager
     }
 
 
+    //机器人是否在思考：回合开始到回合结束
+    bool isThink;
+
     //开始机器人思考
     protected void StartRobotThink()
     {
+        isThink = true;
         foreach (var keyValuePair in listRobotInfo)
         {
             keyValuePair.Value.StartThink();
@@ -209,6 +213,7 @@ public class RobotManager
 
     public void StopRobotThink()
     {
+        isThink = false;
         foreach (var keyValuePair in listRobotInfo)
         {
             keyValuePair.Value.StopThink();

@@ -16,8 +16,8 @@ public static class SDKManager
 
 
     /// <summary>
-    /// Interstitial path: when insert ads are off nothing is logged or shown, otherwise a click is
-    /// logged here and ShowVideo logs a second click under the same trigger.
+    /// Interstitial path: when insert ads are off nothing is logged or shown, otherwise ShowVideo
+    /// logs the click and the result under the same trigger.
     /// </summary>
     public static void ShowInsertVideo()
     {
@@ -27,7 +27,6 @@ public static class SDKManager
         {
             return;
         }
-        OnAdLogEvent(ADTrigger.InsertVideo, ADEvent.Click);
 
         ShowVideo(ADTrigger.InsertVideo);
     }

@@ -97,7 +97,8 @@ public class SoundManager : SingleBase<SoundManager>
         if (IsSound)
         {
             AudioClip ac = await ResourcesManager.GetAudioClip(soundName);
-            if (ac == null)
+            // Sound may have been turned off while the clip loaded.
+            if (ac == null || !IsSound)
                 return;
 
             if (isBgm)

@@ -8,8 +8,7 @@ public class StateBehaviorEvent : StateMachineBehaviour
     public event System.Action<AnimatorStateInfo> ExitEvent;
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        // This calls the base enter method rather than the base exit method.
-        base.OnStateEnter(animator, stateInfo, layerIndex);
+        base.OnStateExit(animator, stateInfo, layerIndex);
         ExitEvent?.Invoke(stateInfo);
     }
 }

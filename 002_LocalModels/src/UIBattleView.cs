@@ -295,7 +295,7 @@ public class UIBattleView : UIBase
             SearchType.Image)
         {
             // All image slots are hidden first so that slots left over from a longer previous
-            // level do not stay visible. The text branch has no such reset.
+            // level do not stay visible. The text branch does the same.
             for (int index = 0; index < this.bottomSearchItemArray.Length; index++)
             {
                 this.bottomSearchItemArray[index].gameObject.SetActive(false);
@@ -312,6 +312,11 @@ public class UIBattleView : UIBase
         }
         else if (GameManager.Instance.RoomManager.BattleManager.SearchLevelManager.SearchType == SearchType.Text)
         {
+            for (int index = 0; index < this.bottomSearchTextArray.Length; index++)
+            {
+                this.bottomSearchTextArray[index].gameObject.SetActive(false);
+            }
+
             for (int index = 0; index < searchArray.Length; index++)
             {
                 this.bottomSearchTextArray[index].gameObject.SetActive(true);
@@ -345,11 +350,12 @@ public class UIBattleView : UIBase
             {
                 for (int index = 0; index < this.bottomSearchTextArray.Length; index++)
                 {
-                    // Text search has no break, so if two slots share a group index, the last one
-                    // wins.
+                    // Text search also stops at the first match: slots past the level's count may
+                    // still hold an earlier level's group index.
                     if (this.bottomSearchTextArray[index].SearchElementGroupIndex == groupIndex)
                     {
                         temp = this.bottomSearchTextArray[index];
+                        break;
                     }
                 }
             }
@@ -395,6 +401,8 @@ public class UIBattleView : UIBase
 
     public async void RefreshBottomMark()
     {
+        // Loaded before the loops, so a second call cannot run them while this one waits.
+        UIBottomMarkItem markPrefab = await ResourcesManager.Load<UIBottomMarkItem>("UIBottomMarkItem", "Prefab/UI/Item/");
         for (int i = 0; i < this.listBottomMarkitem.Count; i++)
         {
             // Marks beyond FindTotal are hidden and kept for reuse, not destroyed.
@@ -412,9 +420,7 @@ public class UIBattleView : UIBase
             // are numbered from 1.
             if (i >= this.listBottomMarkitem.Count)
             {
-                // Loading is awaited inside the loop, so a second call during the load can add
-                // marks twice.
-                UIBottomMarkItem bottomMarkItem = ResourcesManager.Instantiate<UIBottomMarkItem>(await ResourcesManager.Load<UIBottomMarkItem>("UIBottomMarkItem", "Prefab/UI/Item/"), this.groupMaker);
+                UIBottomMarkItem bottomMarkItem = ResourcesManager.Instantiate<UIBottomMarkItem>(markPrefab, this.groupMaker);
                 GameTool.InitTrans(bottomMarkItem.transform);
                 bottomMarkItem.RefreshItem(i + 1);
                 this.listBottomMarkitem.Add(bottomMarkItem);

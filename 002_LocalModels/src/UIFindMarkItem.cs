@@ -260,7 +260,7 @@ public class UIFindMarkItem : MonoBehaviour
              img.transform.DOMove(target.transform.position, 0.5f).OnComplete(() =>
              {
                  target.RefreshSpecialItem();
-                 Destroy(img);
+                 Destroy(img.gameObject);
                  img = null;
              });
          });

@@ -65,6 +65,7 @@ public class UIItemMainStory : FancyScrollRectCell<ChaptersDataItem,FancyScrollR
         GameTool.SetBtnFunc(btnSearch, OnBtnSearchClick);
     }
     protected ChaptersDataItem myData;
+    protected Sprite lastBackground;
 
 
 
@@ -166,6 +167,18 @@ public class UIItemMainStory : FancyScrollRectCell<ChaptersDataItem,FancyScrollR
         // The background path is built from ChapterIcon. For example, the icon "c01" loads
         // ".../ChapterBackGroud/c01.png".
         var sprite = await Addressables.LoadAssetAsync<Sprite>("Assets/ResourcesTemp/Textures/ChapterBackGroud/" + myData.DataTemp.ChapterIcon + ".png").Task;
+        // The cell was given another chapter during the load: the newer call fills it.
+        if (myData != itemData)
+        {
+            Addressables.Release(sprite);
+            return;
+        }
+        // The background this cell loaded before is released once it is replaced.
+        if (lastBackground != null)
+        {
+            Addressables.Release(lastBackground);
+        }
+        lastBackground = sprite;
         picBackground.sprite = sprite;
         btnChange.gameObject.SetActive(false);
         // This always writes the progress, for example "2/5". The locked branch below blanks it

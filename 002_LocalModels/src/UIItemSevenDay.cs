@@ -56,7 +56,7 @@ public class UIItemSevenDay : UIBase
         lblName.text = data.Name;
         lblNum.text = string.Format("x{0}", data.RewardValue);
 
-        picCanGet.gameObject.SetActive(!canGet);
+        picCanGet.gameObject.SetActive(canGet);
         picIsGet.gameObject.SetActive(_sevenDayController.listSevenDayGet.Contains(data.ID));
     }
 

@@ -43,7 +43,7 @@ public class UIItemShopGift : UIItemShopBase
             picOriginalPriceBg.sprite = atlas.GetSprite(_shopImage.DataTemp.OriginalPriceBg);
         }
         lblName.gameObject.SetActive(false);
-        groupOriginalPrice.gameObject.SetActive(false);
+        groupOriginalPrice.gameObject.SetActive(isHaveOriginalPrice);
         groupHot.gameObject.SetActive(false);
         RefreshReward();
     }

@@ -48,7 +48,8 @@ public  class UIMainView : UIBase
 
     /// <summary>
     /// Per-toggle re-entrancy flags: each handler awaits a page open, and setting isOn again during
-    /// that await would otherwise run a second open or close on the same page.
+    /// that await would otherwise run a second open or close on the same page. A change made during
+    /// the await is applied once the handler ends.
     /// </summary>
     private bool pvp;
     private bool story;
@@ -206,6 +207,10 @@ public  class UIMainView : UIBase
         }
 
         pvp = false;
+        if (togPVP.isOn != isSelect)
+        {
+            OnTogPVPClick(togPVP.isOn);
+        }
     }
     private async void OnTogStoryClick(bool isSelect)
     {
@@ -236,6 +241,10 @@ public  class UIMainView : UIBase
             SingleBase<UIManager>.getInstance.Close<UIMainStoryView>(null);
         }
         story = false;
+        if (togStory.isOn != isSelect)
+        {
+            OnTogStoryClick(togStory.isOn);
+        }
     }
     private async void OnTogShopClick(bool isSelect)
     {
@@ -267,6 +276,10 @@ public  class UIMainView : UIBase
             SingleBase<UIManager>.getInstance.Close<UIShopView>(null);
         }
         shop = false;
+        if (togShop.isOn != isSelect)
+        {
+            OnTogShopClick(togShop.isOn);
+        }
     }
 
     protected UIMainStoryView _mainStoryView;

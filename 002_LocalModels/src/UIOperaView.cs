@@ -161,9 +161,14 @@ public class UIOperaView : UIBase
     private void OnBtnNextClick()
     {
        
-        // The first tap on a typing line shows it in full; a second tap moves on.
+        // The first tap on a typing line shows it in full; a second tap moves on, and a pending
+        // auto-advance is dropped.
         if (isPlayStepOver)
         {
+            if (coroAutoPlay != null)
+            {
+                StopCoroutine(coroAutoPlay);
+            }
             PlayOpera();
         }
         else
@@ -186,7 +191,11 @@ public class UIOperaView : UIBase
     /// </summary>
     protected async void PlayOpera()
     {
-       
+        // While the mask opens or closes, no line starts and the end is not run again.
+        if (GroupMask.gameObject.activeSelf)
+        {
+            return;
+        }
 
         if (listOpera.Count > 0)
         {
@@ -218,6 +227,11 @@ public class UIOperaView : UIBase
                 picPerson.gameObject.SetActive(true);
 
                 personTween.DORestart();
+                // A tap during the load has shown this line in full, or moved on to the next one.
+                if (isPlayStepOver || data.DataTemp.ID != dataId)
+                {
+                    return;
+                }
             }
 
             lblTalk.text = "";
@@ -340,7 +354,8 @@ public class UIOperaView : UIBase
         GroupMask.gameObject.SetActive(true);
         tranUnmask.transform.position = listPointPerson[indexPos].transform.position;
         tranUnmask.localScale = sizeMaxUnmask;
-        var t = DOTween.To(() =>
+        // Kept as the current tween, so skip kills it and its end does not run after the skip.
+        var t = _tweener = DOTween.To(() =>
         {
             return sizeMaxUnmask;
         }, x =>

@@ -48,13 +48,13 @@ public class UIRankRewardView : UIBase
 
     private async void RefreshView()
     {
+        // Null when no reward has been earned yet at the current segment. Set before the await,
+        // so RefreshList reads this opening's reward.
+        rankRewardDataItem = DataModuleManger.GetDataModule<RankRewardDataModule>().GerBestRankReward(SingletonMono<GameManager>.Instance.PlayerInfo.SegmentData.DataTemp.ID);
         var atlas = await ResourcesManager.GetSpriteAtlas("AtlasPublic");
         picSegmentIcon.sprite = atlas.GetSprite(SingletonMono<GameManager>.Instance.PlayerInfo.SegmentData.DataTemp.Icon);
         lblScoreValue.text = SingletonMono<GameManager>.Instance.PlayerInfo.CumulativeScore.ToString();
 
-
-        // Null when no reward has been earned yet at the current segment.
-        rankRewardDataItem = DataModuleManger.GetDataModule<RankRewardDataModule>().GerBestRankReward(SingletonMono<GameManager>.Instance.PlayerInfo.SegmentData.DataTemp.ID);
 
         RankRewardDataItem nextReward = null;
         if (rankRewardDataItem == null)
@@ -115,8 +115,7 @@ public class UIRankRewardView : UIBase
             }
         }
 
-        // rankRewardDataItem is set in RefreshView after an await, so it can still be stale or
-        // null at this point.
+        // rankRewardDataItem is set at the start of RefreshView; null when none is earned.
         if (rankRewardDataItem != null)
         {
             // Scrolls by a 135-unit row per reward before the earned one: ID 4 gives an offset of

@@ -64,11 +64,11 @@ public class UISearchLevelEndView : UIBase
         groupLose.gameObject.SetActive(SingletonMono<GameManager>.Instance.RoomManager.GameResult == GameResult.Lose);
         groupReward.gameObject.SetActive(SingletonMono<GameManager>.Instance.RoomManager.GameResult == GameResult.Win);
         SpriteAtlas atlas = await ResourcesManager.GetSpriteAtlas("AtlasEndView");
-        lblDifficult.text = _levelEndController.CurLevelData.DataTemp.DifficultName;
-        // Starting fill is the previous experience over this level's LevelUpExp; a LevelUpExp of 0
-        // makes the value infinite or NaN.
+        lblDifficult.text = _levelEndController.LastLevelData.DataTemp.DifficultName;
+        // Starting fill is the previous experience over the played level's LevelUpExp; a
+        // LevelUpExp of 0 makes the value infinite or NaN.
         var sliderValue =
-            (float)_levelEndController.LastExp / (float)_levelEndController.CurLevelData.DataTemp.LevelUpExp;
+            (float)_levelEndController.LastExp / (float)_levelEndController.LastLevelData.DataTemp.LevelUpExp;
         lblSlider.text = (sliderValue * 100).ToString("0");
         picSlider.fillAmount = sliderValue;
         switch (SingletonMono<GameManager>.Instance.RoomManager.GameResult)
@@ -78,9 +78,8 @@ public class UISearchLevelEndView : UIBase
                 picTitle.sprite = atlas.GetSprite("UI_ZJM_hengfu_01_01");
                 picTopBG.color = GameTool.HexToColor("FBF7D2FF");
                 int ind = UnityEngine.Random.Range(0, GameConfig.ListWinExcitationText.Count);
-                // The win text goes into lblLoseText as well; both lists must be non-empty or
-                // indexing throws.
-                lblLoseText.text = GameConfig.ListWinExcitationText[ind];
+                // Both lists must be non-empty or indexing throws.
+                lblWinText.text = GameConfig.ListWinExcitationText[ind];
                 break;
             case GameResult.Lose:
                 lblDes.text = "失败！";

@@ -55,8 +55,8 @@ public class UISevenDayView : UIBase
         for (int i = 0; i < 7; i++)
         {
             listBtnDay[i].Refresh(allSigns[i]);
-            // The handler is added on every open, so repeated opens call CanAllGet more than once
-            // per click.
+            // Taken off first, so repeated opens keep one handler per day.
+            listBtnDay[i].ActionOnDayClick -= OnActionOnDayClick;
             listBtnDay[i].ActionOnDayClick += OnActionOnDayClick;
         }
     }

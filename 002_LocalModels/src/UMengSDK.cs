@@ -38,8 +38,8 @@ public class UMengSDK : MonoBehaviour
         try
         {
             using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
             {
-                AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
                 // An empty value picks the one-argument Java overload instead of passing an empty
                 // string.
                 if (value == "")

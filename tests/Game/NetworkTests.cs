@@ -165,6 +165,8 @@ public class NetworkTests
 
                 // After the match the robots are gone, and the PVP tab follows the network again.
                 PvpTests.WaitFor(player, s => s.Contains("UIMatchEndViewLose(Clone)/btnClose"), 200);
+                // A drop on the match's end charges nothing and does not end the round again.
+                Assert.DoesNotContain(PvpTests.RoundEnd, player.Send("net off", "wait 3", "net on", "wait 3", "screen"));
                 string tab = player.Send("click UIRoot/UIMatchEndViewLose(Clone)/btnClose", "net off", "wait 3", "net on", "wait 3", "screen");
                 Assert.Contains(PvpTests.Rank + "btnStart  Button  Image", tab);
             }

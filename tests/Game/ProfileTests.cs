@@ -114,8 +114,10 @@ public class ProfileTests
         string oneClaimed = second.Outputs[2];
         Assert.Contains(Main + "lblGold  Text \"1200\"", oneClaimed);
         Assert.Contains(SevenDay + "GroupDay1/picIsGet", oneClaimed);
-        Assert.DoesNotContain(SevenDay + "GroupDay2/picCanGet", oneClaimed);
-        Assert.Contains(SevenDay + "GroupDay3/picCanGet", oneClaimed);
+        // The claimable mark shows on the days that can be claimed, and only there.
+        Assert.DoesNotContain(SevenDay + "GroupDay1/picCanGet", oneClaimed);
+        Assert.Contains(SevenDay + "GroupDay2/picCanGet", oneClaimed);
+        Assert.DoesNotContain(SevenDay + "GroupDay3/picCanGet", oneClaimed);
         string allClaimed = second.Outputs[4];
         Assert.Contains(Main + "lblGold  Text \"1200\"", allClaimed);
         Assert.Contains(Main + "lblPower  Text \"7\"", allClaimed);
@@ -124,8 +126,8 @@ public class ProfileTests
         MoveSignInBackADay(save);
         string third = PlayerRun.Play(save, "screen", "quit").Outputs[0];
         Assert.Contains(SevenDay + "GroupDay2/picIsGet", third);
-        Assert.DoesNotContain(SevenDay + "GroupDay3/picCanGet", third);
-        Assert.Contains(SevenDay + "GroupDay4/picCanGet", third);
+        Assert.Contains(SevenDay + "GroupDay3/picCanGet", third);
+        Assert.DoesNotContain(SevenDay + "GroupDay4/picCanGet", third);
     }
 
     /// <summary>Sets the sign-in's saved start date to the day before the one the game saved.</summary>

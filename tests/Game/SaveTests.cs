@@ -122,7 +122,7 @@ public class SaveTests
         Assert.Contains(Main + "lblPlayerName  Text \"名侦探\"", run.Outputs[0]);
         Assert.Contains(Main + "lblGold  Text \"0\"", run.Outputs[0]);
         Assert.Contains(Main + "lblPower  Text \"0\"", run.Outputs[0]);
-        Assert.DoesNotContain("UISevenDayView(Clone)/GroupDay1/picCanGet", run.Outputs[0]);
+        Assert.Contains("UISevenDayView(Clone)/GroupDay1/picCanGet", run.Outputs[0]);
         Assert.Equal(0, Saved(save, "MatchingDataJson", "MatchingCD"));
     }
 }

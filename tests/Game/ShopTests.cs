@@ -65,6 +65,7 @@ public class ShopTests
             "click " + Shop + "GroupGift/UIItemShopGift(Clone)", "screen", "quit");
 
         Assert.Contains("icon_gift_newbie", first.Outputs[2]);
+        Assert.Contains(Shop + "GroupGift/UIItemShopGift(Clone)#2/GroupOriginalPrice/lblOriginalPrice  Text \"$5.99\"", first.Outputs[2]);
         Assert.DoesNotContain("icon_gift_newbie", first.Outputs[4]);
         Assert.Contains(Got + "lblInfo  Text \"恭喜获得2000 金币\"", first.Outputs[4]);
         Assert.Contains("[Ad] ShopGift", first.Outputs[5]);

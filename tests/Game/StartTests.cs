@@ -34,9 +34,9 @@ public class StartTests
         Assert.DoesNotContain("StoryRoot/", first.Outputs[4]);
         Assert.Contains("PVPRoot/UIRankView(Clone)", first.Outputs[4]);
 
-        // Day 1 is claimable (its "can't get" mark is hidden); the later days are not.
-        Assert.DoesNotContain(SevenDay + "GroupDay1/picCanGet", screen);
-        Assert.Contains(SevenDay + "GroupDay2/picCanGet", screen);
+        // Day 1 is claimable (its mark shows); the later days are not.
+        Assert.Contains(SevenDay + "GroupDay1/picCanGet", screen);
+        Assert.DoesNotContain(SevenDay + "GroupDay2/picCanGet", screen);
         Assert.Contains(Main + "lblGold  Text \"1200\"", first.Outputs[2]);
 
         PlayerRun second = PlayerRun.Play(save, "screen", "quit");

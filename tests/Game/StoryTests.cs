@@ -73,6 +73,30 @@ public class StoryTests : StoryCommands
     }
 
     [Fact]
+    public void AutoPlay_ANextTapDuringItsWait_TypesTheNextLineWhole_AndAutoPlayGoesOn()
+    {
+        commands.Add("click " + Chapter1 + "/GroupFind/btnStart");
+        commands.Add("wait 3");
+        commands.Add("click " + Opera + "btnNext");
+        // Auto on: line 2 types in 2.4 s, then auto waits a second; next is tapped in that wait.
+        commands.Add("toggle " + Opera + "togAuto on");
+        commands.Add("wait 3");
+        commands.Add("click " + Opera + "btnNext");
+        commands.Add("wait 0.6");
+        int typing = Screen();
+        commands.Add("wait 6");
+        int level = Screen();
+        commands.Add("quit");
+
+        PlayerRun run = PlayerRun.Play(PlayerRun.NewSaveFolder(), commands.ToArray());
+
+        Assert.Contains(Opera + "picTalk/lblTalk  Text \"别急，我们先看", run.Outputs[typing]);
+        Assert.DoesNotContain("什么不同。\"", run.Outputs[typing]);
+        Assert.DoesNotContain("UIOperaView", run.Outputs[level]);
+        Assert.Contains("LevelItem_1001(Clone)/TopMask/Top/Mark1/btnClick", run.Outputs[level]);
+    }
+
+    [Fact]
     public void Level_CountsOneFindPerGroup_AndEndsOnlyWhenEveryGroupIsFound()
     {
         Start(Chapter1);
