@@ -21,16 +21,16 @@ public class AutoToggleObj : MonoBehaviour
     }
 
 
-    private void OnValueChanged(bool isChanged)
+    private void OnValueChanged(bool isOn)
     {
         if (select)
         {
-            select.SetActive(isChanged);
+            select.SetActive(isOn);
         }
 
         if (unselect)
         {
-            unselect.SetActive(!isChanged);
+            unselect.SetActive(!isOn);
 
         }
 

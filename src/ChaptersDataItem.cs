@@ -25,7 +25,7 @@ public class ChaptersDataItem : DataItemBase<Chapters_Item>
     /// <summary>
     /// 小节在本章中的下标（从 0 开始），不属于本章为 -1
     /// </summary>
-    public int ChapterGameByIndex(int chapterGameId)
+    public int GetChapterGameIndex(int chapterGameId)
     {
         return ListChapterContent.IndexOf(chapterGameId);
     }

@@ -10,7 +10,7 @@ public class ChaptersDataModule : DataModuleBase<ChaptersDataModule, Chapters_It
         foreach (ChaptersDataItem item in listData)
         {
             // 同一ID只取第一行
-            si.TryAdd(item.DataTemp.ID, item);
+            dicData.TryAdd(item.DataTemp.ID, item);
         }
     }
 }

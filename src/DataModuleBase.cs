@@ -17,15 +17,14 @@ public abstract class DataModuleBase<TModule,TTemp, TItem> : IDataModuleBase
     /// <summary>
     /// Never filled by this class, so GetData returns null unless a subclass adds entries.
     /// </summary>
-    protected Dictionary<int, TItem> si = new Dictionary<int, TItem>();
+    protected Dictionary<int, TItem> dicData = new Dictionary<int, TItem>();
 
     public DataModuleBase(IList<TTemp> list)
     {
         for (int i = 0; i < list.Count; i++)
         {
             // TItem needs a public constructor taking one TTemp; the list order is kept.
-            TItem item = Activator.CreateInstance(typeof(TItem), list[i]) as TItem;
-            listData.Add(item);
+            listData.Add(Activator.CreateInstance(typeof(TItem), list[i]) as TItem);
         }
     }
 
@@ -38,7 +37,7 @@ public abstract class DataModuleBase<TModule,TTemp, TItem> : IDataModuleBase
     public virtual TItem GetData(int id)
     {
         TItem item;
-        if (si.TryGetValue(id, out item))
+        if (dicData.TryGetValue(id, out item))
         {
             return item;
         }

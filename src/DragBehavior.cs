@@ -68,17 +68,17 @@ public class DragBehavior : MonoBehaviour, IPointerDownHandler, IDragHandler, IP
         {
             // Drag deltas are screen pixels divided by 100, and components under 0.02 (2 px) are
             // zeroed to suppress jitter; for example a 150 px move sends 1.5.
-            Vector2 pos = (eventData.position - posStart) / 100;
-            if (Mathf.Abs(pos.x) < 0.02)
+            Vector2 delta = (eventData.position - posStart) / 100;
+            if (Mathf.Abs(delta.x) < 0.02)
             {
-                pos.x = 0;
+                delta.x = 0;
             }
-            if (Mathf.Abs(pos.y) < 0.02)
+            if (Mathf.Abs(delta.y) < 0.02)
             {
-                pos.y = 0;
+                delta.y = 0;
             }
 
-            ActionOnDrag?.Invoke(pos);
+            ActionOnDrag?.Invoke(delta);
 
             // The start is reset each frame, so listeners receive incremental deltas rather than
             // the total.

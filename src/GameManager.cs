@@ -61,9 +61,9 @@ public class GameManager : SingletonMono<GameManager>
 
     protected async Task PreLoadViews()
     {
-        var array = DataModuleManger.GetDataModule<PreLoadModule>().GetDataAll();
+        var preLoadItems = DataModuleManger.GetDataModule<PreLoadModule>().GetDataAll();
 
-        foreach (var item in array)
+        foreach (var item in preLoadItems)
         {
             var view = await SingleBase<UIManager>.getInstance.GetView(item.DataTemp.ViewName);
 
@@ -175,22 +175,22 @@ public class GameManager : SingletonMono<GameManager>
 
             if (GetOffLineTime())
             {
-                var cha = (int)(SingletonMono<GameManager>.Instance.GameTime - SingletonMono<GameManager>.Instance.LastOfflineTime).TotalSeconds;
+                var offlineSeconds = (int)(SingletonMono<GameManager>.Instance.GameTime - SingletonMono<GameManager>.Instance.LastOfflineTime).TotalSeconds;
                 // A negative gap, from a clock moved backwards, counts as no time offline.
-                if (cha < 0)
+                if (offlineSeconds < 0)
                 {
-                    cha = 0;
+                    offlineSeconds = 0;
                 }
-                MatchingManager.OffLine(cha);
-                var powerEnterController = ControllerManager.GetController<PowerAddController>();
-                powerEnterController.OfflineAddPower(cha);
-                powerEnterController.SetTime(GameTime);
+                MatchingManager.OffLine(offlineSeconds);
+                var powerAddController = ControllerManager.GetController<PowerAddController>();
+                powerAddController.OfflineAddPower(offlineSeconds);
+                powerAddController.SetTime(GameTime);
 
                 if (RoomManager != null)
                 {
                     if (RoomManager.BattleManager != null)
                     {
-                        RoomManager.BattleManager.OffLine(cha);
+                        RoomManager.BattleManager.OffLine(offlineSeconds);
                     }
                 }
             }

@@ -108,16 +108,16 @@ public static class GameTool
         double valueTemp = UnitConversion(gold, ref count);
         if (count > 0)
         {
-            var tempV = System.Math.Floor(valueTemp);
-            if (tempV.ToString().Length >= 3)
+            var integerPart = System.Math.Floor(valueTemp);
+            if (integerPart.ToString().Length >= 3)
             {
-                value = string.Format("{0}{1}", tempV.ToString(), dicUnitAbbreviate[count]);
+                value = string.Format("{0}{1}", integerPart.ToString(), dicUnitAbbreviate[count]);
             }
-            else if (tempV.ToString().Length == 2)
+            else if (integerPart.ToString().Length == 2)
             {
                 value = string.Format("{0}{1}", valueTemp.ToString("0.0"), dicUnitAbbreviate[count]);
             }
-            else if (tempV.ToString().Length == 1)
+            else if (integerPart.ToString().Length == 1)
             {
                 value = string.Format("{0}{1}", valueTemp.ToString("0.00"), dicUnitAbbreviate[count]);
             }
@@ -369,8 +369,8 @@ public static class GameTool
 
     public static Vector3 StringToVector3(this string from)
     {
-        var refer = from.Split(',');
-        return new Vector3(float.Parse(refer[0], CultureInfo.InvariantCulture), float.Parse(refer[1], CultureInfo.InvariantCulture), float.Parse(refer[2], CultureInfo.InvariantCulture));
+        var parts = from.Split(',');
+        return new Vector3(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture));
     }
 
     #endregion
@@ -402,13 +402,13 @@ public static class GameTool
     public static void SplitListInfo(string info, char sep, out List<int> list)
     {
         list = new List<int>();
-        int _int = 0;
+        int number = 0;
         string[] strs = info.Split(sep);
         for (int i = 0; i < strs.Length; i++)
         {
             // Empty or non-numeric entries are skipped without error.
-            if (!string.IsNullOrEmpty(strs[i]) && int.TryParse(strs[i], out _int))
-                list.Add(_int);
+            if (!string.IsNullOrEmpty(strs[i]) && int.TryParse(strs[i], out number))
+                list.Add(number);
         }
     }
 
@@ -521,21 +521,21 @@ public static class GameTool
     /// 获取类型所有字段
     /// </summary>
     /// <param name="type"></param>
-    /// <param name="listInfo"></param>
-    public static void GetAllFieldInfo(Type type, Dictionary<string, FieldInfo> listInfo)
+    /// <param name="dicInfo"></param>
+    public static void GetAllFieldInfo(Type type, Dictionary<string, FieldInfo> dicInfo)
     {
         // A new dictionary made here is never seen by the caller.
-        if (listInfo == null)
-            listInfo = new Dictionary<string, FieldInfo>();
+        if (dicInfo == null)
+            dicInfo = new Dictionary<string, FieldInfo>();
         FieldInfo[] fieldInfos = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
         for (int i = 0; i < fieldInfos.Length; i++)
         {
             // A base class field with the same name overwrites the derived one because bases are
             // visited later.
-            listInfo[fieldInfos[i].Name] = fieldInfos[i];
+            dicInfo[fieldInfos[i].Name] = fieldInfos[i];
         }
         if (type.BaseType != null)
-            GetAllFieldInfo(type.BaseType, listInfo);
+            GetAllFieldInfo(type.BaseType, dicInfo);
     }
 
     #region GetListByWeight

@@ -16,8 +16,7 @@ public class LorbetraSdkUtil : MonoBehaviour
         // Awake sets instance during AddComponent, so the new instance is returned.
         if (instance == null)
         {
-            GameObject gameObject = new GameObject(CALLBACK_OBJ);
-            gameObject.AddComponent<LorbetraSdkUtil>();
+            new GameObject(CALLBACK_OBJ).AddComponent<LorbetraSdkUtil>();
         }
         return instance;
     }
@@ -39,11 +38,11 @@ public class LorbetraSdkUtil : MonoBehaviour
         string[] result = positionAdResult.Split('|');
         string positionName = result[0];
 
-        string isSucceed = result.Length > 1 ? result[1] : "0";
+        string resultCode = result.Length > 1 ? result[1] : "0";
 
         if (callbackMap.ContainsKey(positionName) && callbackMap[positionName] != null)
         {
-            callbackMap[positionName](isSucceed == "0");
+            callbackMap[positionName](resultCode == "0");
         }
     }
 

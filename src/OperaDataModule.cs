@@ -10,7 +10,7 @@ public class OperaDataModule : DataModuleBase<OperaDataModule, Opera_Item, Opera
         foreach (OperaDataItem item in listData)
         {
             // 同一ID只取第一行
-            si.TryAdd(item.DataTemp.ID, item);
+            dicData.TryAdd(item.DataTemp.ID, item);
         }
     }
 }

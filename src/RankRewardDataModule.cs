@@ -17,7 +17,7 @@ public class RankRewardDataModule : DataModuleBase<RankRewardDataModule, RankRew
         foreach (RankRewardDataItem item in listData)
         {
             // 同一ID只取第一行
-            si.TryAdd(item.DataTemp.ID, item);
+            dicData.TryAdd(item.DataTemp.ID, item);
             if (item.DataTemp.ID > MaxRewardId)
             {
                 MaxRewardId = item.DataTemp.ID;

@@ -10,7 +10,7 @@ public class SearchElementDataModule : DataModuleBase<SearchElementDataModule, S
         foreach (SearchElementDataItem item in listData)
         {
             // 同一GroupIndex只取第一行
-            si.TryAdd(item.DataTemp.GroupIndex, item);
+            dicData.TryAdd(item.DataTemp.GroupIndex, item);
         }
     }
 }

@@ -16,7 +16,7 @@ public class ShopDataModule : DataModuleBase<ShopDataModule, Shop_Item, ShopData
         foreach (ShopDataItem item in listData)
         {
             // 同一ID只取第一行
-            si.TryAdd(item.DataTemp.ID, item);
+            dicData.TryAdd(item.DataTemp.ID, item);
         }
         foreach (Shop_ShopImage image in DataModuleManger.localModelManager.GetShop_ShopImageModelInstance().GetAllElements())
         {

@@ -183,16 +183,15 @@ public abstract class UIBase : MonoBase
         try
         {
             Type type = this.GetType();
-            Dictionary<string, FieldInfo> _dic = new Dictionary<string, FieldInfo>();
-            GameTool.GetAllFieldInfo(type, _dic);
-            foreach (KeyValuePair<string, FieldInfo> k in _dic)
+            Dictionary<string, FieldInfo> dicFieldInfo = new Dictionary<string, FieldInfo>();
+            GameTool.GetAllFieldInfo(type, dicFieldInfo);
+            foreach (KeyValuePair<string, FieldInfo> k in dicFieldInfo)
             {
                 UIItemAttribute _attrTemp = Attribute.GetCustomAttribute(k.Value, typeof(UIItemAttribute)) as UIItemAttribute;
                 if (_attrTemp != null)
                 {
-                    Type _type = k.Value.FieldType;
                     // Returns null when no child has that name or the component is missing.
-                    Component component = GetChildElement(_attrTemp.ItemName, _type);
+                    Component component = GetChildElement(_attrTemp.ItemName, k.Value.FieldType);
 
                     k.Value.SetValue(this, component);
                 }

@@ -65,7 +65,7 @@ public class UILevelEndView : UIBase
 
         var chapter = DataModuleManger.GetDataModule<ChaptersDataModule>().GetData(_levelEndController.ChapterId);
         lblChapterName.text = chapter != null ? chapter.DataTemp.ChapterName : "";
-        lblChapterGame.text = chapter != null ? string.Format("第{0}节", chapter.ChapterGameByIndex(_levelEndController.ChapterGameID) + 1) : "";
+        lblChapterGame.text = chapter != null ? string.Format("第{0}节", chapter.GetChapterGameIndex(_levelEndController.ChapterGameID) + 1) : "";
         lblFindCount.text = string.Format("{0}/{1}", roomManager.GetSelfActorData.FindCount, roomManager.BattleManager.LevelManager.LevelFindTotal);
 
         var texts = isWin ? GameConfig.ListWinExcitationText : GameConfig.ListLoseExcitationText;

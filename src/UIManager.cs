@@ -224,19 +224,19 @@ public class UIManager : SingleBase<UIManager>
     /// <param name="exceptView"></param>
     public void CloseAllView(params UIBase [] exceptView)
     {
-        bool open = true;
+        bool isClose = true;
         for (int i = 0; i < listView.Count; i++)
         {
-            open = true;
+            isClose = true;
             for (int j = 0; j < exceptView.Length; j++)
             {
                 if (listView[i].GetType() == exceptView[j].GetType())
                 {
-                    open = false;
+                    isClose = false;
                     break;
                 }
             }
-            if (open)
+            if (isClose)
             {
                 listView[i].Show(false);
             }

@@ -17,16 +17,16 @@ public class UIOpearLoadingView : UIBase
     {
         base.Open(values);
         // Expects values[0] as GameType and values[1] as ChaptersDataItem; Story mode also needs
-        // values[2] as the chapter index.
+        // values[2] as the chapter game id.
         GameType = (GameType) values[0];
         ChaptersDataItem chapter =(ChaptersDataItem)values[1];
         chapterId = chapter.DataTemp.ID;
         if (GameType == GameType.Story)
         {
-            var chapterIndex = (int) values[2];
+            var chapterGameId = (int) values[2];
             lblChapterName.text =chapter.DataTemp.ChapterName;
             // The section number is shown 1-based, so section index 0 is displayed as "第1节".
-            lblChapterGameName.text = $"第{chapter.ChapterGameByIndex(chapterIndex) + 1}节";
+            lblChapterGameName.text = $"第{chapter.GetChapterGameIndex(chapterGameId) + 1}节";
         }
         else if (GameType == GameType.SearchLevel)
         {
