@@ -160,7 +160,7 @@ public class BattleController : ControllerBase
             {
                 // Rounds the tweened value up to whole seconds and pushes only the difference into
                 // the battle manager, e.g. tween 41.3 gives 42, so with GameTime 43 it adds -1.
-                SingletonMono<GameManager>.Instance.RoomManager.BattleManager.AddGameTime((int)(gameTime + 0.9f) - (int)SingletonMono<GameManager>.Instance.RoomManager.BattleManager.GameTime);
+                SingletonMono<GameManager>.Instance.RoomManager.BattleManager.AddGameTime((int)(gameTime + 0.9f) - SingletonMono<GameManager>.Instance.RoomManager.BattleManager.GameTime);
                 _battleView.RefreshTimeSlider(gameTime / SingletonMono<GameManager>.Instance.RoomManager.BattleManager.AllGameTime);
                 _battleView.RefreshTime(SingletonMono<GameManager>.Instance.RoomManager.BattleManager.GameTime);
             }
@@ -267,7 +267,7 @@ public class BattleController : ControllerBase
     /// <param name="time"></param>
     private async void YieldCloseGameItemMask(int time)
     {
-        await Task.Delay((int)(time * 1000));
+        await Task.Delay(time * 1000);
         _battleView.ShowGameItemMask(false, 0);
     }
     private void UseTipItem()
@@ -276,8 +276,8 @@ public class BattleController : ControllerBase
         // charged on a finished level.
         if (SingletonMono<GameManager>.Instance.RoomManager.GameType == GameType.FindLevel)
         {
-            UIFindMarkItem[] markitem = SingletonMono<GameManager>.Instance.RoomManager.BattleManager.LevelManager.CurLevelItem.GetNotFindMarkItem();
-            if (markitem == null)
+            UIFindMarkItem[] markPair = SingletonMono<GameManager>.Instance.RoomManager.BattleManager.LevelManager.CurLevelItem.GetNotFindMarkItem();
+            if (markPair == null)
             {
                 return;
             }

@@ -172,19 +172,19 @@ public class BattleManager
 
         GameTime += add;
 
-        var flag = false;
+        var isTimeWarning = false;
         if (SingletonMono<GameManager>.Instance.RoomManager.BattleType == BattleType.PVE)
         {
             if (SingletonMono<GameManager>.Instance.RoomManager.GameType == GameType.Level)
             {
                 if (GameTime <= 20)
                 {
-                    flag = true;
+                    isTimeWarning = true;
                 }
             }
             else if (SingletonMono<GameManager>.Instance.RoomManager.GameType == GameType.SearchLevel && GameTime <= 30)
             {
-                flag = true;
+                isTimeWarning = true;
             }
         }
         else if (SingletonMono<GameManager>.Instance.RoomManager.BattleType == BattleType.PVP)
@@ -192,19 +192,19 @@ public class BattleManager
             // In PVP the warning applies only when the local player is not ranked first.
             if (SingletonMono<GameManager>.Instance.RoomManager.GetSelfRank > 1 && GameTime <= 60)
             {
-                flag = true;
+                isTimeWarning = true;
             }
         }
 
         // The tick sound plays only when the shown second differs from the last tick, so it sounds
         // once a second however often this is called.
-        if (flag && lastTime != GameTime)
+        if (isTimeWarning && lastTime != GameTime)
         {
             SingleBase<SoundManager>.getInstance.PlaySound(SoundName.Tiktok, false);
             lastTime = GameTime;
         }
 
-        SingleBase<UIManager>.getInstance.GetView<UIBattleView>().PlayPropAnimation(flag);
+        SingleBase<UIManager>.getInstance.GetView<UIBattleView>().PlayPropAnimation(isTimeWarning);
 
         if (GameTime < 0)
         {
@@ -298,10 +298,10 @@ public class BattleManager
     {
         if (SingletonMono<GameManager>.Instance.RoomManager.BattleType == BattleType.PVE)
         {
-            var m = await PoolManager.Spawn<UIPenaltyItem>("UIPenaltyItem", "Prefab/UI/Item/", Vector3.zero,
+            var penaltyItem = await PoolManager.Spawn<UIPenaltyItem>("UIPenaltyItem", "Prefab/UI/Item/", Vector3.zero,
                 SingletonMono<GameManager>.Instance.UIRoot);
 
-            m.Show(30, touchPos);
+            penaltyItem.Show(30, touchPos);
             SingletonMono<GameManager>.Instance.ControllerManager.GetController<BattleController>().ShowPenaltyPVE();
         }
         else if (SingletonMono<GameManager>.Instance.RoomManager.BattleType == BattleType.PVP)

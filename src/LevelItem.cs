@@ -131,36 +131,36 @@ public class LevelItem : MonoBehaviour
     /// Both pictures share one offset, clamped so the scaled image never leaves its mask. Example:
     /// a 1000-wide image at scale 2 in an 800-wide mask allows x from -600 to 600.
     /// </summary>
-    public void OnActionOnDrag(Vector2 obj)
+    public void OnActionOnDrag(Vector2 delta)
     {
-        var t = top.anchoredPosition + obj * DragOffest;
+        var t = top.anchoredPosition + delta * DragOffest;
 
-        var itemPoint = top.rect.size;
-        itemPoint.x *= top.transform.localScale.x;
-        itemPoint.y *= top.transform.localScale.y;
+        var itemSize = top.rect.size;
+        itemSize.x *= top.transform.localScale.x;
+        itemSize.y *= top.transform.localScale.y;
 
-        var minX = itemPoint.x * 0.5f - topMask.rect.size.x * 0.5f;
-        var maxX = -minX;
-        if (t.x > minX)
-        {
-            t.x = minX;
-        }
-
-        if (t.x < maxX)
+        var maxX = itemSize.x * 0.5f - topMask.rect.size.x * 0.5f;
+        var minX = -maxX;
+        if (t.x > maxX)
         {
             t.x = maxX;
         }
 
-        var minY = itemPoint.y * 0.5f - singleHeight * 0.5f;
-        var maxY = -minY;
-        if (t.y > minY)
+        if (t.x < minX)
         {
-            t.y = minY;
+            t.x = minX;
         }
 
-        if (t.y < maxY)
+        var maxY = itemSize.y * 0.5f - singleHeight * 0.5f;
+        var minY = -maxY;
+        if (t.y > maxY)
         {
             t.y = maxY;
+        }
+
+        if (t.y < minY)
+        {
+            t.y = minY;
         }
 
         top.anchoredPosition = t;
@@ -171,11 +171,11 @@ public class LevelItem : MonoBehaviour
     /// Scale is kept between 1 and MaxScale using the x component only. Dragging by zero afterwards
     /// re-clamps the position to the new size.
     /// </summary>
-    private void OnActionOnScale(float obj)
+    private void OnActionOnScale(float scaleDelta)
     {
         var t = top.transform.localScale;
 
-        t += Vector3.one * obj * ScaleOffest;
+        t += Vector3.one * scaleDelta * ScaleOffest;
 
         if (t.x < 1)
         {
@@ -211,16 +211,16 @@ public class LevelItem : MonoBehaviour
 
     public List<UIFindMarkItem> GetSpecialFindMarkArray()
     {
-        var array = new List<UIFindMarkItem>();
+        var listSpecial = new List<UIFindMarkItem>();
         foreach (var item in dicMarkItem)
         {
             if (item.Value[0].IsSpecial)
             {
-                array.Add(item.Value[0]);
+                listSpecial.Add(item.Value[0]);
             }
         }
 
-        return array;
+        return listSpecial;
     }
 
     public UIFindMarkItem[] GetAllFindMark
@@ -230,16 +230,16 @@ public class LevelItem : MonoBehaviour
 
     public UIFindMarkItem GetFindMarkItem(int groupIndex, bool isTop = true)
     {
-        UIFindMarkItem[] temp = null;
-        if (dicMarkItem.TryGetValue(groupIndex, out temp))
+        UIFindMarkItem[] markPair = null;
+        if (dicMarkItem.TryGetValue(groupIndex, out markPair))
         {
             if (isTop)
             {
-                return temp[0];
+                return markPair[0];
             }
             else
             {
-                return temp[1];
+                return markPair[1];
             }
         }
 

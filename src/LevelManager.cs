@@ -86,17 +86,17 @@ public class LevelManager
             LevelDataItemArray[i] = DataModuleManger.GetDataModule<LevelDataModule>().GetData(SingletonMono<GameManager>.Instance.RoomManager.LevelIdArray[i]);
             // The prefab name comes from PrefabItemId, so each level data row must have a matching
             // LevelItem_ prefab.
-            var temp = GameObject.Instantiate(await ResourcesManager.Load<LevelItem>(string.Format("LevelItem_{0}", LevelDataItemArray[i].DataTemp.PrefabItemId), "Prefab/Level/FindItem/", ".prefab"));
-            temp.transform.SetParent(SingleBase<UIManager>.getInstance.UIRoot);
-            GameTool.InitTrans(temp.transform);
+            var levelItem = GameObject.Instantiate(await ResourcesManager.Load<LevelItem>(string.Format("LevelItem_{0}", LevelDataItemArray[i].DataTemp.PrefabItemId), "Prefab/Level/FindItem/", ".prefab"));
+            levelItem.transform.SetParent(SingleBase<UIManager>.getInstance.UIRoot);
+            GameTool.InitTrans(levelItem.transform);
             // Every level starts hidden under the UI root; only ChangeCurLevelItem reparents it
             // and turns it on.
-            temp.gameObject.SetActive(false);
-            ListLevelItem.Add(temp);
-            temp.Init();
+            levelItem.gameObject.SetActive(false);
+            ListLevelItem.Add(levelItem);
+            levelItem.Init();
             // The total accumulates across calls, so calling LoadLevel twice without a reset
             // doubles it and CheckGameEnd can never match.
-            LevelFindTotal += temp.FindTotal;
+            LevelFindTotal += levelItem.FindTotal;
         }
         for (int i = 0; i < ListLevelItem.Count; i++)
         {
@@ -167,11 +167,11 @@ public class LevelManager
         ChangeCurLevelItem(ListLevelItem[CurLevelIndex], true);
         for (int i = 0; i < ListLevelItem.Count; i++)
         {
-            Vector3 temp = ListLevelItem[i].transform.localPosition;
-            temp.x -= 1080;
+            Vector3 targetPos = ListLevelItem[i].transform.localPosition;
+            targetPos.x -= 1080;
             // Every level slides one screen left after the delay, bringing the new current level
             // to x = 0.
-            ListLevelItem[i].transform.DOLocalMove(temp, nextTweenDuration).SetDelay(nextTweenDelay);
+            ListLevelItem[i].transform.DOLocalMove(targetPos, nextTweenDuration).SetDelay(nextTweenDelay);
         }
     }
 

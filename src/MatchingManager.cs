@@ -66,9 +66,9 @@ public class MatchingManager
     }
 
     /// <summary>
-    /// time is the number of seconds spent away. After a win the cooldown is rebuilt as 60 minus
-    /// that time, e.g. 25 seconds away leaves 35; a loss clears it; with no recorded result the
-    /// saved cooldown is reduced and floored at zero.
+    /// time is the number of seconds spent away. After a loss or an unfinished round the cooldown is
+    /// rebuilt as 60 minus that time, e.g. 25 seconds away leaves 35; a win clears it; with no
+    /// recorded result the saved cooldown is reduced and floored at zero.
     /// </summary>
     public void OffLine(int time)
     {
@@ -78,7 +78,7 @@ public class MatchingManager
             int battleResult = PlayerPrefsTools.GetData("LastBattleResult", -1);
             if (battleResult > -1)
             {
-                if (battleResult == 1)// 胜利
+                if (battleResult == 1)// 失败或未打完
                 {
                     if (time < 60)
                     {
@@ -89,7 +89,7 @@ public class MatchingManager
                         MatchingCD = 0;
                     }
                 }
-                else if (battleResult == 0)// 失败
+                else if (battleResult == 0)// 胜利
                 {
                     MatchingCD = 0;
                 }
@@ -227,7 +227,7 @@ public class MatchingManager
         ListActorInfo.Clear();
         IsMatching = false;
 
-        Action isOpen = () =>
+        Action onClosed = () =>
         {
             UICutScenesView.OnShow(CutScene.Curtains, () =>
             {
@@ -235,7 +235,7 @@ public class MatchingManager
                 GameManager.Instance.StartGame();
             }, null);
         };
-        UIManager.getInstance.Close<UIMatchingResultView>(isOpen);
+        UIManager.getInstance.Close<UIMatchingResultView>(onClosed);
     }
 
     /// <summary>
@@ -282,7 +282,6 @@ public class MatchingManager
 
     public void SaveData()
     {
-        string data = JsonConvert.SerializeObject(this);
-        PlayerPrefsTools.SetData("MatchingDataJson", data);
+        PlayerPrefsTools.SetData("MatchingDataJson", JsonConvert.SerializeObject(this));
     }
 }

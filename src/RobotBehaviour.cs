@@ -87,7 +87,7 @@ public class RobotBehaviour
         if (indexBehaver < _robotBehaverDataItem.ListBehavior.Count)
         {
             // An entry of 1 acts in that slot; any other value skips it.
-            if (_robotBehaverDataItem.ListBehavior[indexBehaver] == 1)
+            if (_robotBehaverDataItem.ListBehavior[indexBehaver] == (int)CommonBool.True)
             {
                 switch (_robotBehaverDataItem.BehaverType)
                 {

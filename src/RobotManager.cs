@@ -14,7 +14,7 @@ public class RobotManager
     //机器人表
     protected RobotDataModule _robotDataModule;
 
-    protected Dictionary<int, Robot> listRobotInfo = new Dictionary<int, Robot>();
+    protected Dictionary<int, Robot> dicRobotInfo = new Dictionary<int, Robot>();
 
     public RobotManager()
     {
@@ -34,7 +34,7 @@ public class RobotManager
         List<ActorBattleData> listData = new List<ActorBattleData>();
 
         // The previous match's robots are dropped before new ones are picked.
-        listRobotInfo.Clear();
+        dicRobotInfo.Clear();
 
         //根据玩家下标获取机器人随机池
         MatchRobotDataItem dataItem = _matchRobotDataModule.GetDataByPlayerIndexRange(playerIndex);
@@ -74,13 +74,13 @@ public class RobotManager
             } while (randomTime != 0);
 
             // The negated table ID is the actor ID, keeping robots apart from the player ID.
-            int id2 = -dataInfo.DataTemp.ID;
-            ActorBattleData actor = new ActorBattleData(new ActorInfo(id2, dataInfo.DataTemp.Name_China, dataInfo.DataTemp.Icon));
+            int actorId = -dataInfo.DataTemp.ID;
+            ActorBattleData actor = new ActorBattleData(new ActorInfo(actorId, dataInfo.DataTemp.Name_China, dataInfo.DataTemp.Icon));
             listData.Add( actor );
 
             Robot robot = new Robot(actor, dataInfo);
 
-            listRobotInfo.Add(id2, robot);
+            dicRobotInfo.Add(actorId, robot);
         }
 
         return listData;
@@ -92,14 +92,14 @@ public class RobotManager
     public int GetRandomRobotId(int myId)
     {
         // Half the time, or when only one robot exists, the target is the player.
-        if (Random.Range(0, 100) < 50 || listRobotInfo.Count == 1)
+        if (Random.Range(0, 100) < 50 || dicRobotInfo.Count == 1)
         {
             return GameManager.Instance.PlayerInfo.ID;
         }
 
         List<int> listId = new List<int>();
 
-        foreach (var keyValuePair in listRobotInfo)
+        foreach (var keyValuePair in dicRobotInfo)
         {
             if (keyValuePair.Value.BattleData.ActorInfo.ID != myId)
             {
@@ -114,7 +114,7 @@ public class RobotManager
     private void InstanceOnActionOnBattleRelease()
     {
         // The match is over: its robots no longer follow network changes.
-        listRobotInfo.Clear();
+        dicRobotInfo.Clear();
     }
 
     private void InstanceOnActionOnStartBattle()
@@ -144,7 +144,7 @@ public class RobotManager
         if (isHaveNet)
         {
             // The first connection has no drop before it, so nothing is charged.
-            if (isThink && listRobotInfo.Count > 0 && offlineTime != default(DateTime))
+            if (isThink && dicRobotInfo.Count > 0 && offlineTime != default(DateTime))
             {
                 int offlineSeconds = (int)(GameManager.Instance.GameTime - offlineTime).TotalSeconds;
                 int battleTime = GameManager.Instance.RoomManager.BattleManager.GameTime;
@@ -172,10 +172,10 @@ public class RobotManager
     {
         foreach (int id in listDelete)
         {
-            if (listRobotInfo.TryGetValue(id, out Robot robot))
+            if (dicRobotInfo.TryGetValue(id, out Robot robot))
             {
                 // Removed from the map first, then stopped, so later broadcasts skip it.
-                listRobotInfo.Remove(id);
+                dicRobotInfo.Remove(id);
                 robot.StopThink();
             }
         }
@@ -189,7 +189,7 @@ public class RobotManager
     protected void StartRobotThink()
     {
         isThink = true;
-        foreach (var keyValuePair in listRobotInfo)
+        foreach (var keyValuePair in dicRobotInfo)
         {
             keyValuePair.Value.StartThink();
         }
@@ -197,7 +197,7 @@ public class RobotManager
 
     public void PauseRobotThink()
     {
-        foreach (var keyValuePair in listRobotInfo)
+        foreach (var keyValuePair in dicRobotInfo)
         {
             keyValuePair.Value.PauseThink();
         }
@@ -205,7 +205,7 @@ public class RobotManager
 
     public void ResumeRobotThink()
     {
-        foreach (var keyValuePair in listRobotInfo)
+        foreach (var keyValuePair in dicRobotInfo)
         {
             keyValuePair.Value.ResumeThink();
         }
@@ -214,7 +214,7 @@ public class RobotManager
     public void StopRobotThink()
     {
         isThink = false;
-        foreach (var keyValuePair in listRobotInfo)
+        foreach (var keyValuePair in dicRobotInfo)
         {
             keyValuePair.Value.StopThink();
         }
@@ -223,7 +223,7 @@ public class RobotManager
     //快进
     public void MoveStep(float time)
     {
-        foreach (var keyValuePair in listRobotInfo)
+        foreach (var keyValuePair in dicRobotInfo)
         {
             keyValuePair.Value.MoveStep(time);
         }

@@ -195,12 +195,12 @@ public class RoomManager
     /// </summary>
     public void ActorSort()
     {
-        List<ActorBattleData> temp = new List<ActorBattleData>();
+        List<ActorBattleData> sortedActors = new List<ActorBattleData>();
         foreach (var item in DicActorBattleData)
         {
-            temp.Add(item.Value);
+            sortedActors.Add(item.Value);
         }
-        temp.Sort((a, b) =>
+        sortedActors.Sort((a, b) =>
         {
             if (a.ScoreTotal > b.ScoreTotal)
             {
@@ -215,7 +215,7 @@ public class RoomManager
 
         foreach (var item in DicActorBattleData)
         {
-            item.Value.SetRank(temp.IndexOf(item.Value) + 1);
+            item.Value.SetRank(sortedActors.IndexOf(item.Value) + 1);
         }
 
         EventManager.TriggerActionOnActorBattleRankChange();
@@ -352,9 +352,7 @@ public class RoomManager
             SendReward(levelData);
         }
 
-        var curLevelData = DataModuleManger.GetDataModule<SearchLevelDataModule>().GetData(ChapterID, storyController.GetChapterDifficultLevel(ChapterID));
-
-        levelContro.CurLevelData = curLevelData;
+        levelContro.CurLevelData = DataModuleManger.GetDataModule<SearchLevelDataModule>().GetData(ChapterID, storyController.GetChapterDifficultLevel(ChapterID));
 
         levelContro.CurExp = storyController.GetChapterDifficultExp(ChapterID);
 

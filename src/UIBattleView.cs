@@ -69,7 +69,7 @@ public class UIBattleView : UIBase
     /// <summary>
     /// Seconds the hint target has stayed on screen without a break, counted by YieldMove.
     /// </summary>
-    private float time;
+    private float visibleTime;
     /// <summary>
     /// Whether the hint target was on screen on the previous YieldMove frame.
     /// </summary>
@@ -146,8 +146,8 @@ public class UIBattleView : UIBase
 
     private void PlayerInfoOnActionOnResNumChanged(int itemId, int num)
     {
-        // Only resource id 3 updates the prop counter. Other resource changes are ignored here.
-        if (itemId == 3)
+        // Only the tip item updates the prop counter. Other resource changes are ignored here.
+        if (itemId == (int)GameItemType.ItemTip)
         {
             this.lblPropNum.text = num.ToString();
         }
@@ -251,13 +251,13 @@ public class UIBattleView : UIBase
                 .SetActive(index < GameManager.Instance.RoomManager.DicActorBattleData.Count);
         }
 
-        var id = 0;
+        var slotIndex = 0;
         // Slots are filled in dictionary order. The on-screen order then comes from Sort, not from
         // this loop.
         foreach (var item in GameManager.Instance.RoomManager.DicActorBattleData)
         {
-            playerItemArray[id].RefreshPlayer(item.Value);
-            id++;
+            playerItemArray[slotIndex].RefreshPlayer(item.Value);
+            slotIndex++;
         }
 
         // Sort must run after RefreshPlayer has assigned actor data, since it reads Rank from each
@@ -328,7 +328,7 @@ public class UIBattleView : UIBase
 
     public UIBottomSearchBase GetBottomSearch(int groupIndex)
     {
-        UIBottomSearchBase temp = null;
+        UIBottomSearchBase bottomSearch = null;
         SearchType searchType =
             GameManager.Instance.RoomManager.BattleManager.SearchLevelManager.SearchType;
         switch (searchType)
@@ -340,7 +340,7 @@ public class UIBattleView : UIBase
                     // Image search stops at the first match.
                     if (this.bottomSearchItemArray[index].SearchElementGroupIndex == groupIndex)
                     {
-                        temp = this.bottomSearchItemArray[index];
+                        bottomSearch = this.bottomSearchItemArray[index];
                         break;
                     }
                 }
@@ -354,7 +354,7 @@ public class UIBattleView : UIBase
                     // still hold an earlier level's group index.
                     if (this.bottomSearchTextArray[index].SearchElementGroupIndex == groupIndex)
                     {
-                        temp = this.bottomSearchTextArray[index];
+                        bottomSearch = this.bottomSearchTextArray[index];
                         break;
                     }
                 }
@@ -363,7 +363,7 @@ public class UIBattleView : UIBase
         }
 
         // Returns null when no slot matches or the search type is neither Image nor Text.
-        return temp;
+        return bottomSearch;
     }
 
     public UIBottomMarkItem GetBottomMarkItem(int groupIndex)
@@ -450,7 +450,7 @@ public class UIBattleView : UIBase
         base.Close();
     }
 
-    private void ActionOnCurFindItemChange(int obj)
+    private void ActionOnCurFindItemChange(int levelItemId)
     {
         this.RefreshBottomMark();
         this.lblLevelIndex.text =
@@ -548,9 +548,9 @@ public class UIBattleView : UIBase
         this.lblPenaltyTime.text = GameTool.TimeToString(this._battleController.PenaltyTime);
     }
 
-    public void ShowPenaltyPVE(bool isTrue, int time)
+    public void ShowPenaltyPVE(bool isShow, int time)
     {
-        this.groupPenaltyPveMask.gameObject.SetActive(isTrue);
+        this.groupPenaltyPveMask.gameObject.SetActive(isShow);
         // The text is set even when the mask is being hidden.
         this.lblReduceTime.text = $"-{time}";
     }
@@ -596,38 +596,36 @@ public class UIBattleView : UIBase
             {
                 // The effect flies only after the target has stayed visible for at least 0.2 s, so
                 // it does not launch while the view is still moving.
-                if (this.isVisible && this.time >= 0.2f)
+                if (this.isVisible && this.visibleTime >= 0.2f)
                 {
                     SearchTipEffectFly(target);
                     yield break;
                 }
                 else
                 {
-                    // This reads the local isVisible from the enclosing method's name capture, not
-                    // the field. Here it refers to the field, because the coroutine has no local
-                    // of that name.
+                    // isVisible here is the field: the coroutine has no local of that name.
                     if (!isVisible)
                     {
-                        this.time = 0;
+                        this.visibleTime = 0;
                         this.isVisible = true;
                     }
                     else
                     {
-                        this.time += Time.deltaTime;
+                        this.visibleTime += Time.deltaTime;
                     }
 
                     // The direction runs from the target to the view centre, so the level is
                     // dragged to bring the target inward.
-                    Vector2 targetPos = (this.transform.position - target.transform.position).normalized;
+                    Vector2 direction = (this.transform.position - target.transform.position).normalized;
                     if (GameManager.Instance.RoomManager.GameType == GameType.FindLevel)
                     {
                         GameManager.Instance.RoomManager.BattleManager.LevelManager.CurLevelItem
-                            .OnActionOnDrag(targetPos);
+                            .OnActionOnDrag(direction);
                     }
                     else if (GameManager.Instance.RoomManager.GameType == GameType.SearchLevel)
                     {
                         GameManager.Instance.RoomManager.BattleManager.SearchLevelManager.CurLevel
-                            .OnActionOnDrag(targetPos);
+                            .OnActionOnDrag(direction);
                     }
                 }
             }
@@ -635,16 +633,16 @@ public class UIBattleView : UIBase
             {
                 // Losing sight of the target resets the dwell timer on the next visible frame.
                 this.isVisible = false;
-                Vector2 targetPos = (this.transform.position - target.transform.position).normalized;
+                Vector2 direction = (this.transform.position - target.transform.position).normalized;
                 if (GameManager.Instance.RoomManager.GameType == GameType.FindLevel)
                 {
                     GameManager.Instance.RoomManager.BattleManager.LevelManager.CurLevelItem
-                        .OnActionOnDrag(targetPos);
+                        .OnActionOnDrag(direction);
                 }
                 else if (GameManager.Instance.RoomManager.GameType == GameType.SearchLevel)
                 {
                     GameManager.Instance.RoomManager.BattleManager.SearchLevelManager.CurLevel
-                        .OnActionOnDrag(targetPos);
+                        .OnActionOnDrag(direction);
                 }
             }
         }

@@ -135,12 +135,12 @@ public class UIFindMarkItem : MonoBehaviour
     private void StartTrailMove(bool isClear)
     {
         Vector3 curPoint = listTrailPoint[indexTrailPoint];
-        int nextPoint = indexTrailPoint + 1;
-        if (nextPoint >= listTrailPoint.Count)
+        int nextIndex = indexTrailPoint + 1;
+        if (nextIndex >= listTrailPoint.Count)
         {
-            nextPoint = 0;
+            nextIndex = 0;
         }
-        Vector3 nextPos = listTrailPoint[nextPoint];
+        Vector3 nextPos = listTrailPoint[nextIndex];
         if (isClear)
         {
             _rectTrail.anchoredPosition = curPoint;
@@ -157,7 +157,7 @@ public class UIFindMarkItem : MonoBehaviour
         _tweener.SetEase(Ease.Linear);
         _tweener.onComplete += () =>
         {
-            indexTrailPoint = nextPoint;
+            indexTrailPoint = nextIndex;
             StartTrailMove(false);
         };
     }

@@ -95,17 +95,17 @@ public class UIMatchingResultView : UIBase
         }
 
         private string iconName;
-        public async void RefreshPlayer(ActorBattleData actorInfo, Color bgColor)
+        public async void RefreshPlayer(ActorBattleData actorBattleData, Color bgColor)
         {
             // Stored for YieldShowIcon, which reads it after its delay.
-            iconName = actorInfo.ActorInfo.Icon;
+            iconName = actorBattleData.ActorInfo.Icon;
             // The player's own icon loads at once; other players show a loading spinner for a
             // random 0.5 to 2 s first.
-            if (actorInfo.ActorInfo.ID == GameManager.Instance.PlayerInfo.ID)
+            if (actorBattleData.ActorInfo.ID == GameManager.Instance.PlayerInfo.ID)
             {
                 picLoading.gameObject.SetActive(false);
                 picIcon.gameObject.SetActive(true);
-                picIcon.sprite = await ResourcesManager.GetSprite(actorInfo.ActorInfo.Icon,"PlayerIcon/",".png");
+                picIcon.sprite = await ResourcesManager.GetSprite(actorBattleData.ActorInfo.Icon,"PlayerIcon/",".png");
             }
             else
             {
@@ -114,7 +114,7 @@ public class UIMatchingResultView : UIBase
                 YieldShowIcon();
             }
 
-            lblName.text = actorInfo.ActorInfo.Name;
+            lblName.text = actorBattleData.ActorInfo.Name;
             picBg.color = bgColor;
         }
 

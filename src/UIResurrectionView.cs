@@ -88,22 +88,22 @@ public class UIResurrectionView : UIBase
     {
         // Chapter 3, game 12 gives key 312; this assumes the game id stays below 100 so keys do
         // not collide.
-        int guide = GameManager.Instance.RoomManager.ChapterID * 100 + GameManager.Instance.RoomManager.ChapterGameId;
-        int num = 0;
+        int levelKey = GameManager.Instance.RoomManager.ChapterID * 100 + GameManager.Instance.RoomManager.ChapterGameId;
+        int actorNum = 0;
         // The random count is kept per game type and level, so reopening after another loss on the
         // same level shows the same number.
-        if (GameConfig.LoseShowActorNum[GameManager.Instance.RoomManager.GameType].Key != guide)
+        if (GameConfig.LoseShowActorNum[GameManager.Instance.RoomManager.GameType].Key != levelKey)
         {
             // Random.Range with ints excludes the upper bound, so the count is from the first
             // value up to one below the second.
-            num = Random.Range(GameConfig.ShowActorNumRange[0], GameConfig.ShowActorNumRange[1]);
-            GameConfig.LoseShowActorNum[GameManager.Instance.RoomManager.GameType] = new KeyValuePair<int, int>(guide, num);
+            actorNum = Random.Range(GameConfig.ShowActorNumRange[0], GameConfig.ShowActorNumRange[1]);
+            GameConfig.LoseShowActorNum[GameManager.Instance.RoomManager.GameType] = new KeyValuePair<int, int>(levelKey, actorNum);
         }
         else
         {
-            num = GameConfig.LoseShowActorNum[GameManager.Instance.RoomManager.GameType].Value;
+            actorNum = GameConfig.LoseShowActorNum[GameManager.Instance.RoomManager.GameType].Value;
         }
-        lblExcitation.text = $"有大约 {num} 位侦探为这个案子付出了更多的时间。";
+        lblExcitation.text = $"有大约 {actorNum} 位侦探为这个案子付出了更多的时间。";
     }
 
     private void OnBtnBuyClick()

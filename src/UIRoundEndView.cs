@@ -43,7 +43,7 @@ public class UIRoundEndView : UIBase
 
     private PlayerItem[] PlayerItemArray = new PlayerItem[4];
     private Vector3[] posArray = new Vector3[4];
-    private Dictionary<int, PlayerItem> dicIndex = new Dictionary<int, PlayerItem>();
+    private Dictionary<int, PlayerItem> dicActorItem = new Dictionary<int, PlayerItem>();
 
     /// <summary>
     /// Binds the four fixed rows MatchEndPlayerItem1..4 once; posArray, PlayerItemArray and every
@@ -96,7 +96,7 @@ public class UIRoundEndView : UIBase
         isStor = false;
         lblRound.text = $"回合：{SingletonMono<GameManager>.Instance.RoomManager.RoundIndex}/2";
         lblTime.gameObject.SetActive(false);
-        dicIndex.Clear();
+        dicActorItem.Clear();
 
         // The layout group and size fitter run only long enough to lay rows out in seat order,
         // then are turned off so tweens can move rows freely.
@@ -128,23 +128,23 @@ public class UIRoundEndView : UIBase
         }
 
 
-        // Rows are filled in the order of ListActorResultTemp, and dicIndex maps actor ID to the
+        // Rows are filled in the order of ListActorResultTemp, and dicActorItem maps actor ID to the
         // row showing that actor.
         for (int i = 0; i < SingletonMono<GameManager>.Instance.RoomManager.ListActorResultTemp.Count; i++)
         {
-            dicIndex[SingletonMono<GameManager>.Instance.RoomManager.ListActorResultTemp[i].ActorInfo.ID] =
+            dicActorItem[SingletonMono<GameManager>.Instance.RoomManager.ListActorResultTemp[i].ActorInfo.ID] =
                 PlayerItemArray[i];
             PlayerItemArray[i].RefreshPlayer(SingletonMono<GameManager>.Instance.RoomManager.ListActorResultTemp[i]);
         }
 
-        // ListActorResult gives the final order; every ID in it must already be in dicIndex, or
+        // ListActorResult gives the final order; every ID in it must already be in dicActorItem, or
         // the lookup throws.
         for (int i = 0; i < SingletonMono<GameManager>.Instance.RoomManager.ListActorResult.Count; i++)
         {
             var rankNum = i + 1;
-            dicIndex[SingletonMono<GameManager>.Instance.RoomManager.ListActorResult[i].ActorInfo.ID].RankIndex =
+            dicActorItem[SingletonMono<GameManager>.Instance.RoomManager.ListActorResult[i].ActorInfo.ID].RankIndex =
                 rankNum;
-            dicIndex[SingletonMono<GameManager>.Instance.RoomManager.ListActorResult[i].ActorInfo.ID].lblIndex.text =
+            dicActorItem[SingletonMono<GameManager>.Instance.RoomManager.ListActorResult[i].ActorInfo.ID].lblIndex.text =
                 rankNum.ToString();
         }
     }
@@ -164,7 +164,7 @@ public class UIRoundEndView : UIBase
         // Moves each player's row to the slot of its new rank.
         for (int i = 0; i < SingletonMono<GameManager>.Instance.RoomManager.ListActorResult.Count; i++)
         {
-            dicIndex[SingletonMono<GameManager>.Instance.RoomManager.ListActorResult[i].ActorInfo.ID]
+            dicActorItem[SingletonMono<GameManager>.Instance.RoomManager.ListActorResult[i].ActorInfo.ID]
                 .Sort(posArray[i]);
         }
     }
