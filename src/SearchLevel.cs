@@ -150,17 +150,17 @@ public class SearchLevel : MonoBehaviour
                 // A group with no element of the wanted grade is neither used nor removed, so
                 // fewer elements than planned may be shown. Random.Range throws nothing on zero
                 // but listAllGroupIndex[0] would fail when groups run out.
-                int groupIndex = Random.Range(0, listAllGroupIndex.Count);
-                int groupIndex_1 = listAllGroupIndex[groupIndex];
-                foreach (var item2 in dicAllElement[groupIndex_1])
+                int listIndex = Random.Range(0, listAllGroupIndex.Count);
+                int groupIndex = listAllGroupIndex[listIndex];
+                foreach (var gradeElements in dicAllElement[groupIndex])
                 {
-                    if (item2.Key == item.Key)
+                    if (gradeElements.Key == item.Key)
                     {
-                        int gradeIndex = Random.Range(0, item2.Value.Count);
-                        dicShowElement[groupIndex_1] = item2.Value[gradeIndex];
-                        dicShowElement[groupIndex_1].OnShow(true);
+                        int gradeIndex = Random.Range(0, gradeElements.Value.Count);
+                        dicShowElement[groupIndex] = gradeElements.Value[gradeIndex];
+                        dicShowElement[groupIndex].OnShow(true);
                         //同级元素每种级别只能有一个
-                        listAllGroupIndex.Remove(groupIndex_1);
+                        listAllGroupIndex.Remove(groupIndex);
                         break;
                     }
                 }
@@ -174,10 +174,10 @@ public class SearchLevel : MonoBehaviour
         // fails once the list empties.
         for (int i = 0; i < SearchCount; i++)
         {
-            int groupIndex = Random.Range(0, groupIndexToList.Count);
-            int groupIndex_1 = groupIndexToList[groupIndex];
-            dicAllSearchElement[groupIndex_1] = dicShowElement[groupIndex_1];
-            groupIndexToList.Remove(groupIndex_1);
+            int listIndex = Random.Range(0, groupIndexToList.Count);
+            int groupIndex = groupIndexToList[listIndex];
+            dicAllSearchElement[groupIndex] = dicShowElement[groupIndex];
+            groupIndexToList.Remove(groupIndex);
         }
         allSearchGroupIndexArray = dicAllSearchElement.Keys.ToArray();
         //设初始搜索元素
@@ -195,17 +195,17 @@ public class SearchLevel : MonoBehaviour
     {
         foreach (var item in dicAllElement)
         {
-            foreach (var item1 in item.Value)
+            foreach (var gradeElements in item.Value)
             {
-                for (int i = 0; i < item1.Value.Count; i++)
+                for (int i = 0; i < gradeElements.Value.Count; i++)
                 {
-                    if (dicShowElement.TryGetValue(item1.Value[i].GroupIndex, out SearchElement key))
+                    if (dicShowElement.TryGetValue(gradeElements.Value[i].GroupIndex, out SearchElement shownElement))
                     {
-                        item1.Value[i].OnShow(key.ItemId == item1.Value[i].ItemId);
+                        gradeElements.Value[i].OnShow(shownElement.ItemId == gradeElements.Value[i].ItemId);
                     }
                     else
                     {
-                        item1.Value[i].OnShow(false);
+                        gradeElements.Value[i].OnShow(false);
                     }
                 }
             }
@@ -223,8 +223,7 @@ public class SearchLevel : MonoBehaviour
             return -1;
         }
         int groupIndex = allSearchGroupIndexArray[curSearchIndex];
-        var element = dicAllSearchElement[groupIndex];
-        dicCurSearchElement[groupIndex] = element;
+        dicCurSearchElement[groupIndex] = dicAllSearchElement[groupIndex];
         curSearchIndex++;
         return groupIndex;
     }
@@ -252,8 +251,7 @@ public class SearchLevel : MonoBehaviour
         // tap and applies the penalty.
         if (dicCurSearchElement.TryGetValue(groupIndex, out SearchElement item))
         {
-            bool isFind = item.OnFind();
-            if (isFind)
+            if (item.OnFind())
             {
                 if (!dicSearchItem.ContainsKey(groupIndex))
                 {
@@ -371,41 +369,41 @@ public class SearchLevel : MonoBehaviour
     }
 
     List<int> listAllGroupIndex = new List<int>();
-    public void OnActionOnDrag(Vector2 obj)
+    public void OnActionOnDrag(Vector2 delta)
     {
-        Vector2 val = this.dragTransform.anchoredPosition + obj * DragOffest;
-        Vector2 val2 = this.dragTransform.rect.size;
-        val2.x *= this.dragTransform.localScale.x;
-        val2.y *= this.dragTransform.localScale.y;
+        Vector2 newPos = this.dragTransform.anchoredPosition + delta * DragOffest;
+        Vector2 scaledSize = this.dragTransform.rect.size;
+        scaledSize.x *= this.dragTransform.localScale.x;
+        scaledSize.y *= this.dragTransform.localScale.y;
         // Horizontal limit is half the scaled width minus half the screen. Example: width 2000 at
         // scale 1.5 on a 1080 screen gives 1500 - 540 = 960.
-        float maxValue = val2.x * 0.5f - (float)Screen.width * 0.5f;
-        float minValue = -maxValue;
-        if (val.x > maxValue)
+        float maxX = scaledSize.x * 0.5f - Screen.width * 0.5f;
+        float minX = -maxX;
+        if (newPos.x > maxX)
         {
-            val.x = maxValue;
+            newPos.x = maxX;
         }
-        if (val.x < minValue)
+        if (newPos.x < minX)
         {
-            val.x = minValue;
+            newPos.x = minX;
         }
         // Vertical limit uses the mask height rather than the screen.
-        float maxValue2 = val2.y * 0.5f - singleHeight * 0.5f;
-        float minValue2 = -maxValue2;
-        if (val.y > maxValue2)
+        float maxY = scaledSize.y * 0.5f - singleHeight * 0.5f;
+        float minY = -maxY;
+        if (newPos.y > maxY)
         {
-            val.y = maxValue2;
+            newPos.y = maxY;
         }
-        if (val.y < minValue2)
+        if (newPos.y < minY)
         {
-            val.y = minValue2;
+            newPos.y = minY;
         }
-        this.dragTransform.anchoredPosition = val;
+        this.dragTransform.anchoredPosition = newPos;
     }
-    private void OnActionOnScale(float obj)
+    private void OnActionOnScale(float scaleDelta)
     {
         Vector3 localScale = this.dragTransform.localScale;
-        localScale += Vector3.one * obj * ScaleOffest;
+        localScale += Vector3.one * scaleDelta * ScaleOffest;
         // Zoom is kept between 1 and MaxScale; below 1 snaps back to 1.
         if (localScale.x < 1f)
         {

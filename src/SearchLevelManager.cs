@@ -73,8 +73,7 @@ public class SearchLevelManager
     void RandomSearchType()
     {
         // Picks one type by weight from the config table.
-        var typeList = GameTool.GetListByWeight(GameConfig.DicSearchTypeWeight, 1, true);
-        SearchType = typeList.First().Key;
+        SearchType = GameTool.GetListByWeight(GameConfig.DicSearchTypeWeight, 1, true).First().Key;
     }
 
     /// <summary>

@@ -21,8 +21,7 @@ public class StoryController : ControllerBase
     
     public StoryController()
     {
-        var temp = new List<int>();
-        DicStory[1] = temp;
+        DicStory[1] = new List<int>();
         _chaptersDataModule = DataModuleManger.GetDataModule<ChaptersDataModule>();
         listChapterData = _chaptersDataModule.GetDataAll();
     }
@@ -81,8 +80,7 @@ public class StoryController : ControllerBase
                 var nextChapterId = chapter.DataTemp.ChapterUnlock;
                 if (!dicStory.ContainsKey(nextChapterId))
                 {
-                    var temp = new List<int>();
-                    DicStory[nextChapterId] = temp;
+                    DicStory[nextChapterId] = new List<int>();
                 }
             }
         }
@@ -185,8 +183,7 @@ public class StoryController : ControllerBase
             var nextChapterId = chapter.DataTemp.ChapterUnlock;
             if (!dicStory.ContainsKey(nextChapterId))
             {
-                var temp = new List<int>();
-                DicStory[nextChapterId] = temp;
+                DicStory[nextChapterId] = new List<int>();
             }
             ChangeGameType(mId);
             ActionOnComplateStory?.Invoke(mId);

@@ -114,8 +114,7 @@ public class UIItemMainStory : FancyScrollRectCell<ChaptersDataItem,FancyScrollR
     {
         //显示广告
         SDKManager.ShowVideo(ADTrigger.ClickStroyStartGame);
-        int id = myData.DataTemp.ID;
-        int chapterGameId = _storyController.GetNextChapterGame(id);
+        int chapterGameId = _storyController.GetNextChapterGame(myData.DataTemp.ID);
         var chapterGameData = DataModuleManger.GetDataModule<ChapterGameDataModule>().GetData(chapterGameId);
         int useEnergy = chapterGameData.DataTemp.EnergyUse;
         // The cost comes from the next chapter game's EnergyUse. When it falls short, the main

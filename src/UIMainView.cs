@@ -51,9 +51,9 @@ public  class UIMainView : UIBase
     /// that await would otherwise run a second open or close on the same page. A change made during
     /// the await is applied once the handler ends.
     /// </summary>
-    private bool pvp;
-    private bool story;
-    private bool shop;
+    private bool isPvpChanging;
+    private bool isStoryChanging;
+    private bool isShopChanging;
     protected override void InitView()
     {
         base.InitView();
@@ -77,9 +77,9 @@ public  class UIMainView : UIBase
         picPlayerIcon.sprite = await ResourcesManager.GetSprite(icon, "PlayerIcon/", ".png");
     }
 
-    private void PlayerInfoOnActionOnNameCHange(string obj)
+    private void PlayerInfoOnActionOnNameCHange(string playerName)
     {
-        lblPlayerName.text = obj;
+        lblPlayerName.text = playerName;
     }
 
     private void OnBtnAddPower()
@@ -125,11 +125,11 @@ public  class UIMainView : UIBase
     {
         switch (itemId)
         {
-            case 0:
+            case ItemEnum.Power:
                 lblPower.text = num.ToString();
                 RefreshPower();
                 break;
-            case 1:
+            case ItemEnum.Gold:
                 lblGold.text = num.ToString();
                 break;
         }
@@ -176,12 +176,12 @@ public  class UIMainView : UIBase
     /// </summary>
     private async void OnTogPVPClick(bool isSelect)
     {
-        if (pvp)
+        if (isPvpChanging)
         {
             return;
         }
 
-        pvp = true;
+        isPvpChanging = true;
         lblPvpN.gameObject.SetActive(!isSelect);
         lblPvpS.gameObject.SetActive(isSelect);
         // Ranked is the only page that shows the top mask; story and shop hide it.
@@ -206,7 +206,7 @@ public  class UIMainView : UIBase
             SingleBase<UIManager>.getInstance.Close<UIRankView>(null);
         }
 
-        pvp = false;
+        isPvpChanging = false;
         if (togPVP.isOn != isSelect)
         {
             OnTogPVPClick(togPVP.isOn);
@@ -214,11 +214,11 @@ public  class UIMainView : UIBase
     }
     private async void OnTogStoryClick(bool isSelect)
     {
-        if (story)
+        if (isStoryChanging)
         {
             return;
         }
-        story = true;
+        isStoryChanging = true;
         lblStoryN.gameObject.SetActive(!isSelect);
         lblStoryS.gameObject.SetActive(isSelect);
         
@@ -240,7 +240,7 @@ public  class UIMainView : UIBase
         {
             SingleBase<UIManager>.getInstance.Close<UIMainStoryView>(null);
         }
-        story = false;
+        isStoryChanging = false;
         if (togStory.isOn != isSelect)
         {
             OnTogStoryClick(togStory.isOn);
@@ -248,12 +248,12 @@ public  class UIMainView : UIBase
     }
     private async void OnTogShopClick(bool isSelect)
     {
-        if (shop)
+        if (isShopChanging)
         {
             return;
         }
 
-        shop = true;
+        isShopChanging = true;
         lblShopN.gameObject.SetActive(!isSelect);
         lblShopS.gameObject.SetActive(isSelect);
         picTopMask.gameObject.SetActive(false);
@@ -275,7 +275,7 @@ public  class UIMainView : UIBase
         {
             SingleBase<UIManager>.getInstance.Close<UIShopView>(null);
         }
-        shop = false;
+        isShopChanging = false;
         if (togShop.isOn != isSelect)
         {
             OnTogShopClick(togShop.isOn);

@@ -262,17 +262,15 @@ public class UIOperaView : UIBase
                 _operaController.OnOperaComplate();
             };
 
-            // Hides the class field named data; this one is the chapter record, not the dialogue
-            // line.
-            var data = _operaController.NowChapterGameDataItem;
+            var chapterGameData = _operaController.NowChapterGameDataItem;
 
             // The B fields of the front or back settings decide whether the mask closes at the end
             // and where the hole centres.
             if (_operaController.IsFront)
             {
-                if (data.DataTemp.FrontOpenB == 1)
+                if (chapterGameData.DataTemp.FrontOpenB == (int)CommonBool.True)
                 {
-                    CloseMask(act, data.DataTemp.FrontPositionB);
+                    CloseMask(act, chapterGameData.DataTemp.FrontPositionB);
                 }
                 else
                 {
@@ -282,9 +280,9 @@ public class UIOperaView : UIBase
             }
             else
             {
-                if (data.DataTemp.BackOpenB == 1)
+                if (chapterGameData.DataTemp.BackOpenB == (int)CommonBool.True)
                 {
-                    CloseMask(act, data.DataTemp.BackPositionB);
+                    CloseMask(act, chapterGameData.DataTemp.BackPositionB);
                 }
                 else
                 {
@@ -395,13 +393,13 @@ public class UIOperaView : UIBase
             PlayOpera();
         };
 
-        var data = _operaController.NowChapterGameDataItem;
+        var chapterGameData = _operaController.NowChapterGameDataItem;
         // The F fields decide whether the opening uses the mask and at which person point.
         if (_operaController.IsFront)
         {
-            if (data.DataTemp.FrontOpenF == 1)
+            if (chapterGameData.DataTemp.FrontOpenF == (int)CommonBool.True)
             {
-                OpenMask(act, data.DataTemp.FrontPositionF);
+                OpenMask(act, chapterGameData.DataTemp.FrontPositionF);
             }
             else
             {
@@ -411,9 +409,9 @@ public class UIOperaView : UIBase
         }
         else
         {
-            if (data.DataTemp.BackOpenF == 1)
+            if (chapterGameData.DataTemp.BackOpenF == (int)CommonBool.True)
             {
-                OpenMask(act, data.DataTemp.BackPositionF);
+                OpenMask(act, chapterGameData.DataTemp.BackPositionF);
             }
             else
             {

@@ -68,7 +68,7 @@ public class UISearchLevelEndView : UIBase
         // Starting fill is the previous experience over the played level's LevelUpExp; a
         // LevelUpExp of 0 makes the value infinite or NaN.
         var sliderValue =
-            (float)_levelEndController.LastExp / (float)_levelEndController.LastLevelData.DataTemp.LevelUpExp;
+            (float)_levelEndController.LastExp / _levelEndController.LastLevelData.DataTemp.LevelUpExp;
         lblSlider.text = (sliderValue * 100).ToString("0");
         picSlider.fillAmount = sliderValue;
         switch (SingletonMono<GameManager>.Instance.RoomManager.GameResult)
@@ -114,7 +114,7 @@ public class UISearchLevelEndView : UIBase
         else
         {
             float sliderValue = (float)_levelEndController.CurExp /
-                                (float)_levelEndController.CurLevelData.DataTemp.LevelUpExp;
+                                _levelEndController.CurLevelData.DataTemp.LevelUpExp;
             picSlider.DOFillAmount(sliderValue, 0.5f).SetSpeedBased().OnUpdate(() =>
             {
                 // At max level the label shows MAX rather than a percentage on every update.
@@ -142,9 +142,9 @@ public class UISearchLevelEndView : UIBase
         }
 
         int index = 0;
-        foreach (var value in reward)
+        foreach (var pair in reward)
         {
-            rewardItemArray[index].RefreshReward(value.Key, value.Value);
+            rewardItemArray[index].RefreshReward(pair.Key, pair.Value);
             index++;
         }
     }
