@@ -166,10 +166,10 @@ public class GuideController : ControllerBase
                 case GuideType.GuideWells:
                     {
                         SingleBase<UIManager>.getInstance.Close<UIGuideView>();
-                        var battle = GameObject.Find("GuideEnemy");
-                        if (battle != null)
+                        var guideEnemy = GameObject.Find("GuideEnemy");
+                        if (guideEnemy != null)
                         {
-                            var well = battle.transform.Find("GroupWell");
+                            var well = guideEnemy.transform.Find("GroupWell");
                             if (nextStep.DataTemp.SystemName == "0")
                             {
                                 well.gameObject.SetActive(false);
@@ -194,7 +194,7 @@ public class GuideController : ControllerBase
     {
         var isSkip = false;
         // IsForce 1 means the guide cannot be skipped; any other value allows it.
-        if (nowGuideDataItem.DataTemp.IsForce == 1)
+        if (nowGuideDataItem.DataTemp.IsForce == (int)CommonBool.True)
         {
             isSkip = false;
         }

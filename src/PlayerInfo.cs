@@ -92,8 +92,7 @@ public class PlayerInfo : ActorInfo
 
     public void OnSerializable()
     {
-        string data = JsonConvert.SerializeObject(this);
-        PlayerPrefsTools.SetData("PlayerInfoDataJson", data);
+        PlayerPrefsTools.SetData("PlayerInfoDataJson", JsonConvert.SerializeObject(this));
     }
 
     /// <summary>

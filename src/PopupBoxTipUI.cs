@@ -11,7 +11,7 @@ public class PopupBoxTipUI : PopupBoxUIBase
     /// <summary>
     /// Handle of the running auto-close task, stopped before a new one starts.
     /// </summary>
-    TaskManager.TaskState close;
+    TaskManager.TaskState closeTask;
     protected override void InitView()
     {
         base.InitView();
@@ -27,11 +27,11 @@ public class PopupBoxTipUI : PopupBoxUIBase
         Show(true);
         lblText.text = text;
         // Stops the pending close so a fresh tip gets its full delay.
-        if (close != null && close.IsRuning)
+        if (closeTask != null && closeTask.IsRuning)
         {
-            close.Stop();
+            closeTask.Stop();
         }
-        close = TaskManager.CreateTask(Close(), true);
+        closeTask = TaskManager.CreateTask(Close(), true);
     }
 
     IEnumerator Close()

@@ -41,9 +41,9 @@ public class PopupBoxYesUI : PopupBoxUIBase
     }
     private async void Show(PopupBoxData data){
         lblInfo.text = data.info;
-        bool numFlag = data.num > 0;
-        lblNum.gameObject.SetActive(numFlag);
-        PicItemBG.gameObject.SetActive(numFlag);
+        bool isShowNum = data.num > 0;
+        lblNum.gameObject.SetActive(isShowNum);
+        PicItemBG.gameObject.SetActive(isShowNum);
         if (data.num > 0)
         {
             lblNum.text = "X" + data.num;

@@ -36,7 +36,7 @@ public class ShopController : ControllerBase
             }
         }
 
-        ShopDataItem[] tempItems = listGold.OrderBy(items => items.DataTemp.ItemNum).ToArray();
+        ShopDataItem[] tempItems = listGold.OrderBy(item => item.DataTemp.ItemNum).ToArray();
         listGold.Clear();
         listGold.AddRange(tempItems);
     }
@@ -96,8 +96,7 @@ public class ShopController : ControllerBase
                 {
                     SingletonMono<GameManager>.Instance.PlayerInfo.CostRes((int) GameItemType.Coin, (int) shopDataItem.DataTemp.ItemSell);
                     SingletonMono<GameManager>.Instance.PlayerInfo.AddRes(shopDataItem.DataTemp.ItemId, shopDataItem.DataTemp.ItemNum, true);
-                    int buycount = GetBuyCount(shopDataItem.DataTemp.ID);
-                    dicBuyCount[shopDataItem.DataTemp.ID] = buycount + 1;
+                    dicBuyCount[shopDataItem.DataTemp.ID] = GetBuyCount(shopDataItem.DataTemp.ID) + 1;
                     BuyCallBack?.Invoke(true);
                 }
                 else
@@ -123,16 +122,14 @@ public class ShopController : ControllerBase
             if (GetBuyCount(shopDataItem.DataTemp.ID) < shopDataItem.DataTemp.BuyTotal)
             {
                 SingletonMono<GameManager>.Instance.PlayerInfo.AddRes(shopDataItem.DataTemp.ItemId, shopDataItem.DataTemp.ItemNum, !isRestore);
-                int buycount = GetBuyCount(shopDataItem.DataTemp.ID);
-                dicBuyCount[shopDataItem.DataTemp.ID] = buycount + 1;
+                dicBuyCount[shopDataItem.DataTemp.ID] = GetBuyCount(shopDataItem.DataTemp.ID) + 1;
             }
         }
         else
         {
 
             SingletonMono<GameManager>.Instance.PlayerInfo.AddRes(shopDataItem.DataTemp.ItemId, shopDataItem.DataTemp.ItemNum, true);
-            int buycount = GetBuyCount(shopDataItem.DataTemp.ID);
-            dicBuyCount[shopDataItem.DataTemp.ID] = buycount + 1;
+            dicBuyCount[shopDataItem.DataTemp.ID] = GetBuyCount(shopDataItem.DataTemp.ID) + 1;
         }
     }
 

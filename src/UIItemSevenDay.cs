@@ -69,9 +69,9 @@ public class UIItemSevenDay : UIBase
     {
         if (canGet)
         {
-            Dictionary<int, int> dic = new Dictionary<int, int>();
-            dic.Add(data.RewardType,data.RewardValue);
-            SingletonMono<GameManager>.Instance.PlayerInfo.AddResList(dic);
+            Dictionary<int, int> dicReward = new Dictionary<int, int>();
+            dicReward.Add(data.RewardType,data.RewardValue);
+            SingletonMono<GameManager>.Instance.PlayerInfo.AddResList(dicReward);
             _sevenDayController.listSevenDayGet.Add(data.ID);
             _sevenDayController.listSevenDayCanGet.Remove(data.ID);
             Refresh(data);

@@ -90,9 +90,9 @@ public class UIItemShopBase : UIBase,IPointerDownHandler,IPointerUpHandler
         try
         {
             var atlasShop = await ResourcesManager.GetSpriteAtlas("AtlasShop");
-            var gameItem = await ResourcesManager.GetSpriteAtlas("AtlasGameItem");
+            var atlasGameItem = await ResourcesManager.GetSpriteAtlas("AtlasGameItem");
             _shopImage = DataModuleManger.GetDataModule<ShopDataModule>().GetShopImage(mShopDataItem.DataTemp.ImageGroup);
-            picItemIcon.sprite = gameItem.GetSprite(_shopImage.DataTemp.ShopItemIcon);
+            picItemIcon.sprite = atlasGameItem.GetSprite(_shopImage.DataTemp.ShopItemIcon);
             picBackGround.sprite = atlasShop.GetSprite(_shopImage.DataTemp.BackGround);
         }
         catch (Exception e)
@@ -169,8 +169,8 @@ public class UIItemShopBase : UIBase,IPointerDownHandler,IPointerUpHandler
         }
         else
         {
-            // PurchaseType 0 is shown as coins. Any other value is shown as "$".
-            string strPurchaseType = _shopDataItem.DataTemp.PurchaseType == 0 ? "金币" : "$";
+            // A coin purchase is shown as coins. Any other value is shown as "$".
+            string strPurchaseType = _shopDataItem.DataTemp.PurchaseType == (int)PurchaseType.BuyCoin ? "金币" : "$";
             string tittle = "购买确认";
             string content = $"是否花费{_shopDataItem.DataTemp.ItemSell}{strPurchaseType}购买{_shopDataItem.DataTemp.ItemDes}？";
             string btnOk = "购买";

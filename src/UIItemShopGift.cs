@@ -65,11 +65,11 @@ public class UIItemShopGift : UIItemShopBase
         {
             if (index>= listReward.Count)
             {
-                UIItemShopGiftReward go = Instantiate(await ResourcesManager.Load<UIItemShopGiftReward>("UIItemShopGiftReward", "Prefab/UI/Item/", ".prefab")) as UIItemShopGiftReward;
-                go.transform.SetParent(groupReward);
-                go.transform.InitTrans();
-                go.RefreshItem(kvp.Key, kvp.Value);
-                listReward.Add(go);
+                UIItemShopGiftReward rewardItem = Instantiate(await ResourcesManager.Load<UIItemShopGiftReward>("UIItemShopGiftReward", "Prefab/UI/Item/", ".prefab"));
+                rewardItem.transform.SetParent(groupReward);
+                rewardItem.transform.InitTrans();
+                rewardItem.RefreshItem(kvp.Key, kvp.Value);
+                listReward.Add(rewardItem);
             }
             else
             {

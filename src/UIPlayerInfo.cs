@@ -115,14 +115,14 @@ public class UIPlayerInfo : UIBase
     }
 
 
-    private async void PlayerInfoOnActionOnHeadCHange(string obj)
+    private async void PlayerInfoOnActionOnHeadCHange(string icon)
     {
-        picHead.sprite = await ResourcesManager.GetSprite(obj, "PlayerIcon/", ".png");
+        picHead.sprite = await ResourcesManager.GetSprite(icon, "PlayerIcon/", ".png");
     }
 
-    private void PlayerInfoOnActionOnNameCHange(string obj)
+    private void PlayerInfoOnActionOnNameCHange(string playerName)
     {
-        lblName.text = obj;
+        lblName.text = playerName;
     }
 
 

@@ -45,8 +45,7 @@ public class UIRankRewardItem : UIBase
 
     private bool CanGet()
     {
-        var list = DataModuleManger.GetDataModule<RankRewardDataModule>().GetRankRewardList(SingletonMono<GameManager>.Instance.PlayerInfo.RankIndex);
-        return list.Any(o => o.DataTemp.ID == _dataItem.DataTemp.ID);
+        return DataModuleManger.GetDataModule<RankRewardDataModule>().GetRankRewardList(SingletonMono<GameManager>.Instance.PlayerInfo.RankIndex).Any(o => o.DataTemp.ID == _dataItem.DataTemp.ID);
     }
 
     private void RefreshState()

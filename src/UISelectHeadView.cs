@@ -90,8 +90,7 @@ public class UISelectHeadView : UIBase
     /// </summary>
     private void OnSelectHeadChange(object value)
     {
-        int id = (int)value;
-        selectHeadDataItem = DataModuleManger.GetDataModule<HeadDataModule>().GetData(id);
+        selectHeadDataItem = DataModuleManger.GetDataModule<HeadDataModule>().GetData((int)value);
         RefreshSelect();
     }
 
