@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using AnyPortrait;
 using UnityEngine;
 
-// Runs the AnyPortrait part's two classes on input made here and prints the results.
+// Runs the AnyPortrait library's two classes on input made here and prints the results.
 public static class Program
 {
 	private static apMatrix Matrix(Vector2 pos, float angleDeg, Vector2 scale)

@@ -115,8 +115,7 @@ namespace DG.Tweening
         private void ApplyAt(float p)
         {
             bool backwards = loopType == LoopType.Yoyo && completedLoops % 2 == 1;
-            float t = Easing.Evaluate(ease, backwards ? 1f - p : p);
-            Apply(t);
+            Apply(Easing.Evaluate(ease, backwards ? 1f - p : p));
         }
 
         /// <summary>The end of the last loop, then OnComplete, then the kill when autoKill.</summary>

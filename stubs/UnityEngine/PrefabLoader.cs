@@ -1,4 +1,4 @@
-// Stand-in for Unity's prefab assets: builds a prefab from the JSON form DESIGN.md describes (no Unity here).
+// Stand-in for Unity's prefab assets: builds a prefab from its JSON form, described below (no Unity here).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -167,8 +167,7 @@ public class NetworkTests
                 PvpTests.WaitFor(player, s => s.Contains("UIMatchEndViewLose(Clone)/btnClose"), 200);
                 // A drop on the match's end charges nothing and does not end the round again.
                 Assert.DoesNotContain(PvpTests.RoundEnd, player.Send("net off", "wait 3", "net on", "wait 3", "screen"));
-                string tab = player.Send("click UIRoot/UIMatchEndViewLose(Clone)/btnClose", "net off", "wait 3", "net on", "wait 3", "screen");
-                Assert.Contains(PvpTests.Rank + "btnStart  Button  Image", tab);
+                Assert.Contains(PvpTests.Rank + "btnStart  Button  Image", player.Send("click UIRoot/UIMatchEndViewLose(Clone)/btnClose", "net off", "wait 3", "net on", "wait 3", "screen"));
             }
         }
         finally

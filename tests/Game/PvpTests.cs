@@ -172,8 +172,7 @@ public class PvpTests
             Assert.Matches("^00:5[3-5]$", Text(refused, "UIRoot/UIMatchingCDView(Clone)/lblPrompt"));
             Assert.DoesNotContain("GroupMatching", refused);
 
-            string again = player.Send("click UIRoot/UIMatchingCDView(Clone)/btnTrue", "wait 58", "screen", Start, "screen");
-            string[] screens = again.Split("> screen");
+            string[] screens = player.Send("click UIRoot/UIMatchingCDView(Clone)/btnTrue", "wait 58", "screen", Start, "screen").Split("> screen");
             Assert.Equal("开始匹配", Text(screens[1], Rank + "btnStart/lblStartMatchingText"));
             Assert.DoesNotContain("UIMatchingCDView", screens[2]);
             Assert.Contains(Rank + "GroupMatching/lblMatchDuration", screens[2]);

@@ -36,8 +36,7 @@ public class RankTests
     public void Leaderboard_ListsByScore_AndScrollsToThePlayersNewPlace_AfterAScoreChange()
     {
         // 1300 lies between the ranked players' 1400 and 1200; the player was last (16th) before.
-        PlayerRun run = PlayerRun.Play(SaveWithScore(1300), Tab, "wait 2", "screen", "quit");
-        string screen = run.Outputs[2];
+        string screen = PlayerRun.Play(SaveWithScore(1300), Tab, "wait 2", "screen", "quit").Outputs[2];
 
         Assert.Equal("6", Text(screen, Self + "lblSelfRank"));
         Assert.Equal("1300", Text(screen, Self + "lblSelfScore"));

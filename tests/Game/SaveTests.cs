@@ -24,8 +24,8 @@ public class SaveTests
     }
 
     /// <summary>
-    /// Edits the save as a device left it: the pause stamp moved back by secondsAway (the issue's
-    /// stand-in for waiting), the stamina, the matching cooldown and the last PVP result.
+    /// Edits the save as a device left it: the pause stamp moved back by secondsAway (in place of a
+    /// real wait), the stamina, the matching cooldown and the last PVP result.
     /// </summary>
     private static void LeaveFor(string save, int secondsAway, int power, int cooldown, int lastResult)
     {
