@@ -64,7 +64,7 @@ public class UISevenDayView : UIBase
     /// <summary>
     /// 天数被点击后刷新全部领取按钮
     /// </summary>
-    private void OnActionOnDayClick(Sign_Item obj)
+    private void OnActionOnDayClick(Sign_Item dayData)
     {
         CanAllGet();
     }
